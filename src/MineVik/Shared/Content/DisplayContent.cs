@@ -1,0 +1,42 @@
+using MineVik.Api.Models;
+using MineVik.Components.Content;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.JSInterop;
+
+namespace MineVik.Web.GaldaNo.Shared.Content;
+
+public class DisplayContent : BaseDisplayContent
+{
+    [Inject]
+    private NavigationManager Navigation { get; set; }
+    
+    [Inject]
+    private IJSRuntime JsRuntime { get; set; }
+    
+    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    {
+        base.BuildRenderTree(__builder);
+    }
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        if (!firstRender && !HasInitializedContent)
+        {
+            await JsRuntime.InvokeVoidAsync("initializeExpandables", Id.ToString());
+
+            await JsRuntime.InvokeVoidAsync("setSource", Id.ToString(), Navigation.ToBaseRelativePath(Navigation.Uri).ToString());
+            
+            await JsRuntime.InvokeVoidAsync("setBackToSource", Id.ToString());
+
+            var objReference = DotNetObjectReference.Create(this);
+            await JsRuntime.InvokeVoidAsync("loadVideos", objReference, base.Id);
+
+            await JsRuntime.InvokeVoidAsync("initializeSYWBannner", "carousel");
+
+            await JsRuntime.InvokeVoidAsync("initializeHistoricalTable", Id.ToString());
+            
+            HasInitializedContent = true;
+        }
+    }
+}
