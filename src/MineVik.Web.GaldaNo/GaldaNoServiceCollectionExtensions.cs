@@ -1,0 +1,55 @@
+using Blazored.LocalStorage;
+using Blazored.Toast;
+using Microsoft.AspNetCore.Components.Authorization;
+using MineVik.Services.Auth;
+using MineVik.Services.HttpClients;
+using MineVik.Services.HttpClients.Abstract;
+using MineVik.Services.Metric;
+using MineVik.Services.Storage;
+using MineVik.Services.Sync;
+using MineVik.Web.GaldaNo.Services.Auth;
+using MineVik.Web.GaldaNo.Services.Redirect;
+using MineVik.Web.GaldaNo.Services.Support;
+
+namespace MineVik.Web.GaldaNo;
+
+/// <summary>
+/// The one place where the app's services are registered; Program.cs and the tests both call it.
+/// </summary>
+public static class GaldaNoServiceCollectionExtensions
+{
+    public static IServiceCollection AddGaldaNoServices(this IServiceCollection services, IConfiguration configuration)
+    {
+        services.AddAuthorizationCore();
+        services.AddBlazoredLocalStorage();
+        services.AddBlazoredToast();
+        services.AddScoped<IUserSessionStorage, UserSessionStorage>();
+        services.AddScoped<IUserLocalStorage, UserLocalStorage>();
+        services.AddScoped<AuthService>();
+        services.AddScoped<AuthenticationStateProvider>(sp => sp.GetRequiredService<AuthService>());
+        services.AddScoped<IAuthReadService>(sp => sp.GetRequiredService<AuthService>());
+        services.AddScoped<IAuthWriteService>(sp => sp.GetRequiredService<AuthService>());
+        services.AddScoped<IRedirectService, RedirectService>();
+        services.AddScoped<ISyncService, SyncService>();
+        services.AddScoped<IMetricService, MetricService>();
+        services.AddScoped<IRewardService, RewardService>();
+
+        services.AddApiClient<ISiteUserClient, SiteUserClient>(configuration);
+        services.AddApiClient<IAuthLogoutClient, AuthLogoutClient>(configuration);
+        services.AddApiClient<IMetricClient, MetricClient>(configuration);
+        services.AddApiClient<IPerformanceTierClient, PerformanceTierClient>(configuration);
+        services.AddApiClient<IMapClient, MapClient>(configuration);
+        services.AddApiClient<ISiteContentClient, SiteContentClient>(configuration);
+        services.AddApiClient<IApplicationOrderClient, ApplicationOrderClient>(configuration);
+        services.AddApiClient<IGiftCardClient, GiftCardClient>(configuration);
+        services.AddApiClient<IEventClient, EventClient>(configuration);
+        return services;
+    }
+
+    private static void AddApiClient<TClient, TImplementation>(this IServiceCollection services, IConfiguration configuration)
+        where TClient : class
+        where TImplementation : class, TClient
+    {
+        services.AddHttpClient<TClient, TImplementation>(client => client.BaseAddress = new Uri(configuration["Api:BaseUrl"]!));
+    }
+}

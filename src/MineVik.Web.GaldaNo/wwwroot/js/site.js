@@ -1,0 +1,1 @@
+// Functions that the app's components call through IJSRuntime, in their plainest working form.

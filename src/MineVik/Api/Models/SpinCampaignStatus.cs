@@ -1,0 +1,8 @@
+namespace MineVik.Api.Models;
+
+public class SpinCampaignStatus
+{
+    public string CampaignTypeKeyName { get; set; }
+
+    public string Status { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace MineVik.Services.Auth;
+
+public interface IAuthReadService
+{
+    Task<bool> GetIsAuthenticated();
+}

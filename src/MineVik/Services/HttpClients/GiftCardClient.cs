@@ -1,0 +1,11 @@
+using MineVik.Api.Models;
+using MineVik.Api.Models.GiftCardApi;
+using MineVik.Services.HttpClients.Abstract;
+using MineVik.Services.Storage;
+
+namespace MineVik.Services.HttpClients;
+
+public class GiftCardClient(HttpClient httpClient, IUserSessionStorage userSessionStorage) : BaseHttpClient(httpClient, userSessionStorage), IGiftCardClient
+{
+    public Task<ApiResponse<IEnumerable<GiftCardItemResponseV2>>> GetGiftCards() => GetAsync<IEnumerable<GiftCardItemResponseV2>>("api/gift-cards");
+}

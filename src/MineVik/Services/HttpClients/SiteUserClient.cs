@@ -1,0 +1,12 @@
+using MineVik.Api.Models;
+using MineVik.Services.HttpClients.Abstract;
+using MineVik.Services.Storage;
+
+namespace MineVik.Services.HttpClients;
+
+public class SiteUserClient(HttpClient httpClient, IUserSessionStorage userSessionStorage) : BaseHttpClient(httpClient, userSessionStorage), ISiteUserClient
+{
+    public Task<ApiResponse<MyInfoItem>> GetMyInfo() => GetAsync<MyInfoItem>("api/site-user/my-info");
+
+    public Task<ApiResponse<ProgramStatusItem>> GetProgramStatus() => GetAsync<ProgramStatusItem>("api/site-user/program-status");
+}

@@ -1,0 +1,9 @@
+namespace MineVik.Web.Shared.Enums;
+
+public enum QualificationStatus
+{
+    NotStarted,
+    InProgress,
+    Certified,
+    Failed
+}

@@ -1,0 +1,87 @@
+using System.Net;
+using Microsoft.AspNetCore.Mvc.Testing;
+
+namespace MineVik.Web.GaldaNo.Tests.Pages;
+
+public class SignInTests : GaldaNoTestContext
+{
+    [Fact]
+    public void SignedOutVisitor_IsSentToSignIn_WithTheAddressToComeBackTo()
+    {
+        var cut = RenderApp("/message?m=Welcome");
+
+        cut.WaitForAssertion(() => Assert.StartsWith("http://localhost/oauth2/login?returnUrl=http%3A%2F%2Flocalhost%2Fmessage%3Fm%3DWelcome", CurrentUri));
+    }
+
+    [Theory]
+    [InlineData("100001")]
+    [InlineData("200001")]
+    public async Task SignedInEmployee_SeesTheMessage(string employeeNumber)
+    {
+        await SignInAsync(employeeNumber);
+
+        var cut = RenderApp("/message?m=Welcome");
+
+        cut.WaitForAssertion(() => Assert.Equal("Welcome", cut.Find("p.text-center").TextContent));
+        Assert.EndsWith("/message?m=Welcome", CurrentUri);
+    }
+
+    [Fact]
+    public void LoginTokenLite_WithoutItsParameters_ShowsTheErrorPage()
+    {
+        var cut = RenderApp("/login-token-lite");
+
+        cut.WaitForAssertion(() => Assert.Contains("Failed to load page [LTL100].", cut.Markup));
+    }
+
+    [Fact]
+    public async Task LoginTokenLite_SignsIn_AndReturns()
+    {
+        var client = Stub.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        var response = await client.PostAsync("/oauth2/login",
+            new FormUrlEncodedContent([new("employeeNumber", "100001"), new("returnUrl", "/message?m=Hi")]));
+
+        var cut = RenderApp(response.Headers.Location!.PathAndQuery);
+
+        cut.WaitForAssertion(() => Assert.Equal("Hi", cut.Find("p.text-center").TextContent));
+        Assert.EndsWith("/message?m=Hi", CurrentUri);
+    }
+
+    [Theory]
+    [InlineData("", "Enter your employee number.")]
+    [InlineData("999999", "Unknown employee number.")]
+    public async Task SignInStandIn_RefusesAnEmptyOrUnknownEmployeeNumber(string employeeNumber, string message)
+    {
+        var client = Stub.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+
+        var response = await client.PostAsync("/oauth2/login", new FormUrlEncodedContent([new("employeeNumber", employeeNumber)]));
+
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        Assert.Contains(message, await response.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Logout_EndsTheSession_AndTheTokenIsRefused()
+    {
+        await SignInAsync("100001");
+        var token = (await Services.GetRequiredService<MineVik.Services.Storage.IUserSessionStorage>().GetJwtItem())!.Token;
+
+        var cut = RenderApp("/logout");
+
+        cut.WaitForAssertion(() => Assert.StartsWith("http://localhost/oauth2/logout", CurrentUri));
+        Assert.False(await Services.GetRequiredService<MineVik.Services.Auth.IAuthReadService>().GetIsAuthenticated());
+        var client = Stub.CreateClient();
+        client.DefaultRequestHeaders.Authorization = new("Bearer", token);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/api/site-user/my-info")).StatusCode);
+    }
+
+    [Fact]
+    public async Task Api_RefusesAMissingOrWrongToken()
+    {
+        var client = Stub.CreateClient();
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/api/site-user/my-info")).StatusCode);
+
+        client.DefaultRequestHeaders.Authorization = new("Bearer", "wrong");
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/api/site-user/my-info")).StatusCode);
+    }
+}
