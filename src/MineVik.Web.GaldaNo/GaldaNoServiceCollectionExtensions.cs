@@ -43,6 +43,9 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IApplicationOrderClient, ApplicationOrderClient>(configuration);
         services.AddApiClient<IGiftCardClient, GiftCardClient>(configuration);
         services.AddApiClient<IEventClient, EventClient>(configuration);
+        services.AddScoped<ISupportService, SupportService>();
+        services.AddApiClient<ISupportTicketClient, SupportTicketClient>(configuration);
+        services.AddApiClient<ISupportSolutionClient, SupportSolutionClient>(configuration);
         return services;
     }
 

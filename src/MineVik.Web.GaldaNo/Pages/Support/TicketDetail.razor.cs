@@ -4,7 +4,6 @@ using MineVik.Components.PageTitle;
 using MineVik.Extensions;
 using MineVik.Services.HttpClients.Abstract;
 using MineVik.Web.GaldaNo.Services.Support;
-using MineVik.Web.GaldaNo.Pages.Support.Base;
 using MineVik.Web.Shared.Helpers;
 using Blazored.LocalStorage;
 using Blazored.Toast;
@@ -87,7 +86,7 @@ public partial class TicketDetail : BaseGaldaNoAuthPage
         base.BuildRenderTree(__builder);
         __builder.OpenComponent<DynamicPageTitle>(0);
         __builder.CloseComponent();
-        if (_isLoading)
+        if (_isLoading || _ticketDetailItem == null)
         {
             __builder.OpenElement(1, "div");
             __builder.AddAttribute(2, "class", "container");

@@ -2,7 +2,6 @@ using MineVik.Api.Models;
 using MineVik.Api.Models.SupportTicket;
 using MineVik.Components.PageTitle;
 using MineVik.Components.Show;
-using MineVik.Data.Models;
 using MineVik.Extensions;
 using MineVik.Services.HttpClients.Abstract;
 using MineVik.Web.GaldaNo.Services.Support;

@@ -25,7 +25,7 @@ public class SupportAnswerTracker : ComponentBase
     /// OnInitializedAsync
     /// </summary>
     /// <returns></returns>
-    protected override async Task OnInitializedAsync()
+    protected override async Task OnParametersSetAsync()
     {
         _milestoneProgressCircles = new List<MilestoneProgressCircle>();
 

@@ -70,7 +70,16 @@ public class SupportMessageLogEntry : ComponentBase
         builder.AddContent(17, (MarkupString)Body);
         builder.CloseElement();
 
-        builder.AddMarkupContent(18, "\r\n    <div class=\"d-flex flex-row\"></div>");
+        builder.OpenElement(18, "div");
+        builder.AddAttribute(19, "class", "d-flex flex-row");
+        foreach (var attachment in Attachments ?? [])
+        {
+            builder.OpenElement(20, "span");
+            builder.AddAttribute(21, "class", "support-attachment me-3");
+            builder.AddContent(22, $"{attachment.Name} ({attachment.Size.BytesToString()})");
+            builder.CloseElement();
+        }
+        builder.CloseElement();
 
         builder.CloseElement();
     }

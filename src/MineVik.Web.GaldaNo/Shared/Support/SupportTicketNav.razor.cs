@@ -32,7 +32,7 @@ public class SupportTicketNav :ComponentBase, IAsyncDisposable
 
     private void RefreshUnreadTicketIndicators()
     {
-        _ = Task.Run(async () =>
+        _ = InvokeAsync(async () =>
         {
             var unreadTicketCount = await SupportService.GetUnreadTicketCount();
             _hasUnreadSupportTickets = unreadTicketCount > 0;

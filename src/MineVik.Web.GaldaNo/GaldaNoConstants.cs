@@ -1,0 +1,6 @@
+namespace MineVik.Web.GaldaNo;
+
+public static class GaldaNoConstants
+{
+    public const int SupportSearchDelayMilliseconds = 300;
+}

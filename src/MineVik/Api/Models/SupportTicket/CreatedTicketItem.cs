@@ -1,0 +1,6 @@
+namespace MineVik.Api.Models.SupportTicket;
+
+public class CreatedTicketItem
+{
+    public long Id { get; set; }
+}

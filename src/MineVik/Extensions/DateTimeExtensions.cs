@@ -1,0 +1,7 @@
+namespace MineVik.Extensions;
+
+public static class DateTimeExtensions
+{
+    public static DateTime ConvertFromUtc(this DateTime utcDateTime, TimeZoneInfo timeZoneInfo) =>
+        TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(utcDateTime, DateTimeKind.Utc), timeZoneInfo);
+}
