@@ -20,6 +20,6 @@ public class SupportTicketClient(HttpClient httpClient, IUserSessionStorage user
     public Task<ApiResponse<ConversationItem>> PostSupportTicketReply(long id, CreateReplySubmission submission, List<IBrowserFile> files) =>
         SendMultipartAsync<ConversationItem>($"api/support/tickets/{id}/replies", submission, files);
 
-    public Task<ApiResponse<int>> PostSupportTicketSatisfactionRating(long id, CreateSatisfactionRatingSubmission submission) =>
-        SendAsync<int>(HttpMethod.Post, $"api/support/tickets/{id}/satisfaction-rating", submission);
+    public Task<ApiResponse<int?>> PostSupportTicketSatisfactionRating(long id, CreateSatisfactionRatingSubmission submission) =>
+        SendAsync<int?>(HttpMethod.Post, $"api/support/tickets/{id}/satisfaction-rating", submission);
 }

@@ -16,5 +16,5 @@ public interface ISupportTicketClient
 
     Task<ApiResponse<ConversationItem>> PostSupportTicketReply(long id, CreateReplySubmission submission, List<IBrowserFile> files);
 
-    Task<ApiResponse<int>> PostSupportTicketSatisfactionRating(long id, CreateSatisfactionRatingSubmission submission);
+    Task<ApiResponse<int?>> PostSupportTicketSatisfactionRating(long id, CreateSatisfactionRatingSubmission submission);
 }
