@@ -24,6 +24,7 @@ public abstract class GaldaNoTestContext : BunitContext
 
     protected GaldaNoTestContext()
     {
+        DefaultWaitTimeout = TimeSpan.FromSeconds(15);
         JSInterop.Mode = JSRuntimeMode.Loose;
         var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
         {

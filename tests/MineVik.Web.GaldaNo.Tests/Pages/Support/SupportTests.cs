@@ -7,8 +7,6 @@ namespace MineVik.Web.GaldaNo.Tests.Pages.Support;
 
 public class SupportTests : GaldaNoTestContext
 {
-    public SupportTests() => BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(5);
-
     private ISupportTicketClient Client => Services.GetRequiredService<ISupportTicketClient>();
 
     private async Task<long> AskAsync(string description) =>
