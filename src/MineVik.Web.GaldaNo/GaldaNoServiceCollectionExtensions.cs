@@ -43,6 +43,10 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IApplicationOrderClient, ApplicationOrderClient>(configuration);
         services.AddApiClient<IGiftCardClient, GiftCardClient>(configuration);
         services.AddApiClient<IEventClient, EventClient>(configuration);
+        services.AddTransient<Services.HttpClients.Abstract.ISiteUserClient>(sp => (SiteUserClient)sp.GetRequiredService<ISiteUserClient>());
+        services.AddApiClient<IChannelClient, ChannelClient>(configuration);
+        services.AddApiClient<IQualificationClient, QualificationClient>(configuration);
+        services.AddApiClient<IWebPortalClient, WebPortalClient>(configuration);
         return services;
     }
 

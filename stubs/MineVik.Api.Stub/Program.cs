@@ -24,5 +24,7 @@ api.MapSiteContentEndpoints();
 api.MapGiftCardEndpoints();
 api.MapEventsEndpoints();
 api.MapApplicationOrderEndpoints();
+api.MapProfileEndpoints();
+api.MapWebPortalEndpoints();
 
 app.Run();

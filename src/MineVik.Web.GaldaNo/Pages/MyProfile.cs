@@ -4,7 +4,6 @@ using MineVik.Data.Models;
 using MineVik.Services.HttpClients.Abstract;
 using MineVik.Services.Sync;
 using MineVik.Web.GaldaNo.Models;
-using MineVik.Web.Shared.Services.HttpClients;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

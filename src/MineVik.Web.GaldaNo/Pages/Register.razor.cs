@@ -11,7 +11,6 @@ using MineVik.Components.PageTitle;
 using MineVik.Components.Show;
 using MineVik.Web.GaldaNo.Shared.Layouts;
 using MineVik.Web.GaldaNo.Models;
-using MineVik.Web.Shared.Data.Models;
 using System.Linq.Expressions;
 
 namespace MineVik.Web.GaldaNo.Pages

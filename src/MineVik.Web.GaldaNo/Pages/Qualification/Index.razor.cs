@@ -13,6 +13,7 @@ namespace MineVik.Web.GaldaNo.Pages.Qualification;
 
 [Authorize(Roles = "local")]
 [Route("/qualification")]
+[Route("/qualification/start")]
 public class Index : BaseGaldaNoAuthPage
 {
     [Inject]

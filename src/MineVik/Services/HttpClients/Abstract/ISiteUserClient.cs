@@ -1,4 +1,5 @@
 using MineVik.Api.Models;
+using MineVik.Api.Models.Registration;
 
 namespace MineVik.Services.HttpClients.Abstract;
 
@@ -7,4 +8,8 @@ public interface ISiteUserClient
     Task<ApiResponse<MyInfoItem>> GetMyInfo();
 
     Task<ApiResponse<ProgramStatusItem>> GetProgramStatus();
+
+    Task<HttpResult<MyInfoItem>> PostRegistrationSubmissionV2(RegistrationSubmission registrationSubmission);
+
+    bool TryParseErrorResponse(string rawResponse, out ValidationProblemDetailsItem? validationProblemDetailsItem);
 }

@@ -1,0 +1,6 @@
+namespace MineVik.Api.Models;
+
+public class ChannelSettingsItem
+{
+    public bool AllowPersonalEmail { get; set; }
+}
