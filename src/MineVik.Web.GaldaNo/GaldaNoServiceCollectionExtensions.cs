@@ -46,6 +46,10 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddScoped<ISupportService, SupportService>();
         services.AddApiClient<ISupportTicketClient, SupportTicketClient>(configuration);
         services.AddApiClient<ISupportSolutionClient, SupportSolutionClient>(configuration);
+        services.AddTransient<Services.HttpClients.Abstract.ISiteUserClient>(sp => (SiteUserClient)sp.GetRequiredService<ISiteUserClient>());
+        services.AddApiClient<IChannelClient, ChannelClient>(configuration);
+        services.AddApiClient<IQualificationClient, QualificationClient>(configuration);
+        services.AddApiClient<IWebPortalClient, WebPortalClient>(configuration);
         return services;
     }
 

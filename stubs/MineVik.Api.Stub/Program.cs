@@ -25,5 +25,7 @@ api.MapGiftCardEndpoints();
 api.MapEventsEndpoints();
 api.MapApplicationOrderEndpoints();
 api.MapSupportEndpoints();
+api.MapProfileEndpoints();
+api.MapWebPortalEndpoints();
 
 app.Run();
