@@ -43,6 +43,8 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IApplicationOrderClient, ApplicationOrderClient>(configuration);
         services.AddApiClient<IGiftCardClient, GiftCardClient>(configuration);
         services.AddApiClient<IEventClient, EventClient>(configuration);
+        services.AddApiClient<IMeetTheTeamClient, MeetTheTeamClient>(configuration);
+        services.AddApiClient<ICommonQuestionClient, CommonQuestionClient>(configuration);
         return services;
     }
 

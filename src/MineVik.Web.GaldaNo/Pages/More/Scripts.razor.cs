@@ -22,5 +22,7 @@ public class Scripts : BaseGaldaNoAuthPage
 		builder.AddAttribute(3, "ApplicationVersion", "1.0.0");
 		builder.AddAttribute(4, "ContentHttpFriendlyName", "more-scripts");
 		builder.CloseComponent();
+		builder.OpenComponent<CommonQuestions>(5);
+		builder.CloseComponent();
 	}
 }

@@ -2,7 +2,6 @@ namespace MineVik.Web.GaldaNo.Pages.ReferAFriend
 {
     using System.Threading.Tasks;
     using MineVik.Api.Models;
-    using MineVik.Api.Models.ReferAFriend;
     using MineVik.Components.PageTitle;
     using MineVik.Services.HttpClients.Abstract;
     using MineVik.Web.GaldaNo.Shared.Content;
@@ -12,6 +11,7 @@ namespace MineVik.Web.GaldaNo.Pages.ReferAFriend
     using Microsoft.Extensions.Configuration;
 
     [Authorize(Roles = "local")]
+    [Route("/refer-a-friend/faq")]
     public class FAQ : BaseGaldaNoAuthPage
     {
         protected override void BuildRenderTree(RenderTreeBuilder builder)

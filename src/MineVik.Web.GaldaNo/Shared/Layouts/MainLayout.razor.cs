@@ -112,7 +112,7 @@ public partial class MainLayout : LayoutComponentBase, IAsyncDisposable
         _ = Task.Run(async () =>
               {
                   await TryLoadGlobalMessageDisplayItemAsync();
-                  this.StateHasChanged();
+                  await InvokeAsync(StateHasChanged);
               });
     }
 

@@ -1,1 +1,60 @@
 // Functions that the app's components call through IJSRuntime, in their plainest working form.
+
+// Content (issue 4): expandables, back-to-source links, videos, banner rotation, historical tables.
+function initializeExpandables(id) {
+    const root = document.getElementById(id);
+    if (!root) return;
+    root.querySelectorAll('.lnfig-slide-wrapper').forEach(w => { w.style.visibility = 'visible'; w.style.opacity = 1; });
+    root.querySelectorAll('.team-body').forEach(b => b.style.display = 'none');
+    root.onclick = e => {
+        const item = e.target.closest('.accordion-title, .team-btn-toggle') && e.target.closest('.accordion-item, .team-wrapper');
+        const body = item && item.querySelector('.accordion-body, .team-body');
+        if (body) body.style.display = body.style.display === 'none' ? '' : 'none';
+    };
+}
+
+function disposeExpandables(id) {
+    const root = document.getElementById(id);
+    if (root) root.onclick = null;
+}
+
+function setSource(id, path) {
+    document.getElementById(id)?.querySelectorAll('a').forEach(a => a.addEventListener('click', () => sessionStorage.setItem('contentSource', path)));
+}
+
+function setBackToSource(id) {
+    document.getElementById(id)?.querySelectorAll('a.back-to-source').forEach(a => a.href = sessionStorage.getItem('contentSource') || '');
+}
+
+function loadVideos(dotNetRef, id) {
+    document.getElementById(id)?.querySelectorAll('.video[data-video-id]').forEach(v => {
+        const button = document.createElement('button');
+        button.className = 'btn btn-link video-play';
+        button.textContent = 'Play video ' + v.dataset.videoId;
+        button.onclick = () => dotNetRef.invokeMethodAsync('TrackVideoPlay', v.dataset.videoId);
+        v.replaceChildren(button);
+    });
+}
+
+function initializeSYWBannner(className) {
+    document.querySelectorAll('.' + className + ':not([data-rotating])').forEach(c => {
+        const items = c.querySelectorAll('.carousel-item');
+        let index = 0;
+        c.dataset.rotating = true;
+        items.forEach((item, i) => item.style.display = i ? 'none' : '');
+        if (items.length > 1) setInterval(() => { items[index].style.display = 'none'; index = (index + 1) % items.length; items[index].style.display = ''; }, 5000);
+    });
+}
+
+function initializeHistoricalTable(id) {
+    document.getElementById(id)?.querySelectorAll('table.historical-table').forEach(t => {
+        const rows = [...t.querySelectorAll('tbody tr')].slice(5);
+        if (!rows.length) return;
+        rows.forEach(r => r.style.display = 'none');
+        const button = document.createElement('button');
+        button.className = 'btn btn-link';
+        button.textContent = 'Show all';
+        button.onclick = () => { rows.forEach(r => r.style.display = ''); button.remove(); };
+        t.after(button);
+    });
+}
