@@ -50,6 +50,8 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IChannelClient, ChannelClient>(configuration);
         services.AddApiClient<IQualificationClient, QualificationClient>(configuration);
         services.AddApiClient<IWebPortalClient, WebPortalClient>(configuration);
+        services.AddApiClient<IMeetTheTeamClient, MeetTheTeamClient>(configuration);
+        services.AddApiClient<ICommonQuestionClient, CommonQuestionClient>(configuration);
         return services;
     }
 

@@ -27,5 +27,6 @@ api.MapApplicationOrderEndpoints();
 api.MapSupportEndpoints();
 api.MapProfileEndpoints();
 api.MapWebPortalEndpoints();
+api.MapContentEndpoints();
 
 app.Run();

@@ -68,7 +68,7 @@ public partial class MoreLayout : LayoutComponentBase, IAsyncDisposable
         _ = Task.Run(async () =>
             {
                 _isRewardsIndicatorEnabled = await RewardService.GetIsMoreRewardsIndicatorsEnabled();
-                this.StateHasChanged();
+                await InvokeAsync(StateHasChanged);
             }
         );
     }
