@@ -43,6 +43,14 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IApplicationOrderClient, ApplicationOrderClient>(configuration);
         services.AddApiClient<IGiftCardClient, GiftCardClient>(configuration);
         services.AddApiClient<IEventClient, EventClient>(configuration);
+        services.AddApiClient<IRoadShowClient, RoadShowClient>(configuration);
+        services.AddApiClient<ISimplyBookMeClient, SimplyBookMeClient>(configuration);
+        services.AddApiClient<IReferAFriendClient, ReferAFriendClient>(configuration);
+        services.AddApiClient<ILeaderboardClient, LeaderboardClient>(configuration);
+        services.AddApiClient<IWebPortalClient, WebPortalClient>(configuration);
+        services.AddApiClient<IMobileAppClient, MobileAppClient>(configuration);
+        services.AddApiClient<ISiteEventClient, SiteEventClient>(configuration);
+        services.AddApiClient<IAccountClient, AccountClient>(configuration);
         return services;
     }
 

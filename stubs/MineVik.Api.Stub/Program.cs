@@ -24,5 +24,8 @@ api.MapSiteContentEndpoints();
 api.MapGiftCardEndpoints();
 api.MapEventsEndpoints();
 api.MapApplicationOrderEndpoints();
+api.MapRoadshowsEndpoints();
+api.MapWebPortalEndpoints();
+app.MapSiteEventEndpoints();
 
 app.Run();

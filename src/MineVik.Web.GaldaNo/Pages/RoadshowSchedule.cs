@@ -5,10 +5,8 @@ using System.Threading.Tasks;
 using MineVik.Api.Models;
 using MineVik.Components.PageTitle;
 using MineVik.Components.Show;
-using MineVik.Data.Models;
 using MineVik.Services.HttpClients.Abstract;
 using MineVik.Web.Shared.Data.Models;
-using MineVik.Web.Shared.Layouts;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -169,6 +167,11 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 
 					builder.OpenElement(67, "div");
 					builder.AddAttribute(68, "class", "col-12 col-lg-6 d-flex justify-content-start justify-content-lg-center align-items-start align-items-lg-center");
+					builder.OpenElement(70, "button");
+					builder.AddAttribute(71, "class", "btn btn-blue-arrow");
+					builder.AddAttribute(72, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => roadShowEvent.IsSignedUp ? Delete(roadShowEvent.RoadShowEventId) : SignIn(roadShowEvent.RoadShowEventId)));
+					builder.AddContent(73, roadShowEvent.IsSignedUp ? "REMOVE FROM CALENDAR" : "ADD TO CALENDAR");
+					builder.CloseElement();
 					builder.CloseElement();
 
 					builder.CloseElement();

@@ -47,6 +47,7 @@ public class SpreadYourWings : BaseGaldaNoAuthPage
 		if (channel != "InFlight")
 		{
 			Navigation.NavigateTo("/", false, false);
+			return;
 		}
 
 		bool value = myInfoItem?.IsMainline == true;

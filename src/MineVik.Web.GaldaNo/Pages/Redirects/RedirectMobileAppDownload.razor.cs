@@ -56,6 +56,7 @@ namespace MineVik.Web.GaldaNo.Pages.Redirects
                 {
                     Navigation.NavigateTo(response.Data, forceLoad: true, replace: true);
                     _isLoading = true;
+                    return;
                 }
                 else
                 {
@@ -66,6 +67,7 @@ namespace MineVik.Web.GaldaNo.Pages.Redirects
             {
                 _errorMessage = "Failed to fetch mobile app download url.";
             }
+            _isLoading = false;
         }
     }
 }

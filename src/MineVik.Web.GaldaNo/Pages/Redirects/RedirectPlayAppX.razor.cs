@@ -1,7 +1,6 @@
 namespace MineVik.Web.GaldaNo.Pages.Redirects
 {
     using System.Threading.Tasks;
-    using MineVik.Api.Enums;
     using MineVik.Api.Models;
     using MineVik.Components.Show;
     using MineVik.Services.HttpClients.Abstract;

@@ -304,7 +304,7 @@ namespace MineVik.Web.GaldaNo.Pages.ReferAFriend
             }
             else
             {
-                _errorMessage = "Failed to load current referrals.";
+                _referralErrorMessage = "Failed to load program status.";
             }
         }
 

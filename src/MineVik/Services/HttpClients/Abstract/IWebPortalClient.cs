@@ -1,0 +1,8 @@
+using MineVik.Api.Models;
+
+namespace MineVik.Services.HttpClients.Abstract;
+
+public interface IWebPortalClient
+{
+    Task<ApiResponse<string>> GetVirtualRoadshowUrlWeb(string femEmailAddress, string vrReturnUrl);
+}

@@ -1,0 +1,17 @@
+// Stand-in for the web portal links: the event (virtual roadshow) portal address of a field manager.
+namespace MineVik.Api.Stub;
+
+public static class WebPortalEndpoints
+{
+    public static void MapWebPortalEndpoints(this RouteGroupBuilder api) =>
+        api.MapGet("/web-portal/virtual-roadshow-url", (string? femEmailAddress, string? vrReturnUrl, HttpContext ctx, StubState state) =>
+        {
+            var e = StubState.CurrentEmployee(ctx);
+            var managers = state.Roadshows.EventPortalManagers;
+            var manager = string.IsNullOrEmpty(femEmailAddress) ? managers.FirstOrDefault(m => m.Hubs.Contains(e.HubName))
+                : managers.FirstOrDefault(m => string.Equals(m.EmailAddress, femEmailAddress, StringComparison.OrdinalIgnoreCase));
+            return manager is null ? Api.Error("No event portal was found for this manager.", 404)
+                : Api.Ok($"{manager.EventLink}?email={Uri.EscapeDataString(e.EmailAddress)}&employee={e.EmployeeNumber}"
+                    + (string.IsNullOrEmpty(vrReturnUrl) ? "" : "&returnUrl=" + Uri.EscapeDataString(vrReturnUrl)));
+        });
+}
