@@ -1,4 +1,4 @@
-// Roadshow schedule and sign-ups, the SimplyBookMe status, refer-a-friend, station rankings, the mobile app link and site event targets.
+// Stand-in for the MineVik API: roadshow schedule and sign-ups, the SimplyBookMe status, refer-a-friend, station rankings, the mobile app link and site event targets.
 namespace MineVik.Api.Stub;
 
 public static class RoadshowsEndpoints

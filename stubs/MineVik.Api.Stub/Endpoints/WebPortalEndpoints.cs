@@ -1,4 +1,4 @@
-// Stand-in for the web portal links: the event (virtual roadshow) portal address of a field manager.
+// Stand-in for the MineVik API web portal links: the event (virtual roadshow) portal address of a field manager.
 namespace MineVik.Api.Stub;
 
 public static class WebPortalEndpoints

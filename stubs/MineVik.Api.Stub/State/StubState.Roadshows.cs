@@ -1,4 +1,4 @@
-// Roadshow hubs, events and sign-ups, the SimplyBookMe status, referrals, station rankings and redirect targets.
+// Stand-in data for the MineVik API: roadshow hubs, events and sign-ups, the SimplyBookMe status, referrals, station rankings and redirect targets.
 namespace MineVik.Api.Stub;
 
 public partial class StubState
