@@ -52,6 +52,13 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IWebPortalClient, WebPortalClient>(configuration);
         services.AddApiClient<IMeetTheTeamClient, MeetTheTeamClient>(configuration);
         services.AddApiClient<ICommonQuestionClient, CommonQuestionClient>(configuration);
+        services.AddApiClient<IRoadShowClient, RoadShowClient>(configuration);
+        services.AddApiClient<ISimplyBookMeClient, SimplyBookMeClient>(configuration);
+        services.AddApiClient<IReferAFriendClient, ReferAFriendClient>(configuration);
+        services.AddApiClient<ILeaderboardClient, LeaderboardClient>(configuration);
+        services.AddApiClient<IMobileAppClient, MobileAppClient>(configuration);
+        services.AddApiClient<ISiteEventClient, SiteEventClient>(configuration);
+        services.AddApiClient<IAccountClient, AccountClient>(configuration);
         return services;
     }
 

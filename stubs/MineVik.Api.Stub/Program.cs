@@ -28,5 +28,7 @@ api.MapSupportEndpoints();
 api.MapProfileEndpoints();
 api.MapWebPortalEndpoints();
 api.MapContentEndpoints();
+api.MapRoadshowsEndpoints();
+app.MapSiteEventEndpoints();
 
 app.Run();

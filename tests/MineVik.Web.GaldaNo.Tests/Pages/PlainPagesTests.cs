@@ -61,4 +61,18 @@ public class PlainPagesTests : GaldaNoTestContext
         cut.WaitForAssertion(() => Assert.Equal("https://apple.co/3nKvb42", CurrentUri));
         Assert.Contains(StubState.Metrics, m => m.Action == "DownloadIos" && m.Target == "download-if-ma-ios-top-button" && m.EmployeeNumber == "100001");
     }
+
+    [Theory]
+    [InlineData("100004", "/not-eligible", "Not Eligible")]
+    [InlineData("100005", "/qualification", "Get qualified")]
+    [InlineData("100002", "/register", "Register")]
+    public async Task ProgramStatus_SendsTheUserWhereTheStatusSays(string employeeNumber, string path, string text)
+    {
+        await SignInAsync(employeeNumber);
+
+        var cut = RenderApp("/");
+
+        cut.WaitForAssertion(() => Assert.EndsWith(path, CurrentUri));
+        try { cut.WaitForAssertion(() => Assert.Contains(text, cut.Markup), TimeSpan.FromSeconds(3)); } catch { Console.WriteLine("MARKUP " + cut.Markup); throw; }
+    }
 }

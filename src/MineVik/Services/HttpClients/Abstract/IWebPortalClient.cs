@@ -5,4 +5,5 @@ namespace MineVik.Services.HttpClients.Abstract;
 public interface IWebPortalClient
 {
     Task<ApiResponse<string>> GetScormUrlWeb();
+    Task<ApiResponse<string>> GetVirtualRoadshowUrlWeb(string femEmailAddress, string vrReturnUrl);
 }
