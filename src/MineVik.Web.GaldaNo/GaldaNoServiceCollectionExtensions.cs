@@ -2,6 +2,7 @@ using Blazored.LocalStorage;
 using Blazored.Toast;
 using Microsoft.AspNetCore.Components.Authorization;
 using MineVik.Services.Auth;
+using MineVik.Services.Clock;
 using MineVik.Services.HttpClients;
 using MineVik.Services.HttpClients.Abstract;
 using MineVik.Services.Metric;
@@ -43,6 +44,12 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IApplicationOrderClient, ApplicationOrderClient>(configuration);
         services.AddApiClient<IGiftCardClient, GiftCardClient>(configuration);
         services.AddApiClient<IEventClient, EventClient>(configuration);
+
+        services.AddSingleton<IClockService, ClockService>();
+        services.AddApiClient<IPrizeClaimUserClient, PrizeClaimUserClient>(configuration);
+        services.AddApiClient<IPrizeClaimClient, PrizeClaimClient>(configuration);
+        services.AddApiClient<IPromotionOptInClient, PromotionOptInClient>(configuration);
+        services.AddApiClient<IPrizeOrderClient, PrizeOrderClient>(configuration);
         return services;
     }
 

@@ -24,5 +24,6 @@ api.MapSiteContentEndpoints();
 api.MapGiftCardEndpoints();
 api.MapEventsEndpoints();
 api.MapApplicationOrderEndpoints();
+api.MapRewardsEndpoints(app);
 
 app.Run();

@@ -6,7 +6,6 @@ using MineVik.Components.Show;
 using MineVik.Data.Models;
 using MineVik.Services.Clock;
 using MineVik.Services.HttpClients.Abstract;
-using MineVik.Web.GaldaNo.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MineVik.Web.GaldaNo.Shared;

@@ -14,7 +14,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using Microsoft.AspNetCore.WebUtilities;
-using MineVik.Api.Utils.Extensions;
 using MineVik.Web.GaldaNo.Services.Support;
 
 namespace MineVik.Web.GaldaNo.Pages.More
@@ -125,6 +124,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
 			builder.OpenElement(37, "div");
 			builder.AddAttribute(38, "class", "col-12 col-md-8");
 			builder.AddMarkupContent(39, "<h2 class=\"title text-blue-3 fw-bold\">Your Gift Cards</h2>");
+			builder.AddContent(103, _serverErrorMessage);
 
 			var redeemedCards = _giftCardInfo.Where(x => x.RedeemedOn.HasValue).ToList();
 			if (redeemedCards.Count != 0)
@@ -289,7 +289,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
 			Task.Run(async () =>
 			{
 				_isChooseYourGiftCardIndicatorEnabled = await RewardService.GetIsChooseYourGiftCardIndicatorsEnabled();
-				StateHasChanged();
+				await InvokeAsync(StateHasChanged);
 			});
 		}
 

@@ -72,7 +72,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
                 __builder2.CloseElement();
                 __builder2.CloseElement();
                 __builder2.CloseElement();
-                if (_giftCardInfo.Where(x => !x.RedeemedOn.HasValue).ToList().Count != 0)
+                if (_giftCardInfo.Where(x => !x.RedeemedOn.HasValue && x.Id == SelectedGiftCardId).ToList().Count != 0)
                 {
                     var cards = _giftCardInfo.Single(x => x.Id == SelectedGiftCardId);
                     var vendorOptions = cards.VendorOptions;
@@ -212,7 +212,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
                 __builder2.CloseElement();
                 __builder2.CloseElement();
                 __builder2.CloseElement();
-                if (_giftCardInfo.Where(x => !x.RedeemedOn.HasValue).ToList().Count != 0)
+                if (_giftCardInfo.Where(x => !x.RedeemedOn.HasValue && x.Id == SelectedGiftCardId).ToList().Count != 0)
                 {
                     var cards = _giftCardInfo.Single(x => x.Id == SelectedGiftCardId);
                     var vendorOptions = cards.VendorOptions;
@@ -382,7 +382,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
             Task.Run(async () =>
             {
                 _isChooseYourGiftCardIndicatorEnabled = await RewardService.GetIsChooseYourGiftCardIndicatorsEnabled();
-                StateHasChanged();
+                await InvokeAsync(StateHasChanged);
             });
         }
 

@@ -212,7 +212,7 @@ public class RewardsWallet : BaseGaldaNoAuthPage, IAsyncDisposable
         Task.Run(async () =>
         {
             _isChooseYourGiftCardIndicatorEnabled = await RewardService.GetIsChooseYourGiftCardIndicatorsEnabled();
-            StateHasChanged();
+            await InvokeAsync(StateHasChanged);
         });
     }
 

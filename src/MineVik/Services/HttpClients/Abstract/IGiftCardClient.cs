@@ -6,4 +6,8 @@ namespace MineVik.Services.HttpClients.Abstract;
 public interface IGiftCardClient
 {
     Task<ApiResponse<IEnumerable<GiftCardItemResponseV2>>> GetGiftCards();
+
+    Task<ApiResponse<GiftCardItemResponseV2>> PatchGiftCardRedemption(GiftCardSelectVendorModel model);
+
+    Task<ApiResponse<Guid>> DeleteGiftCard(Guid giftCardEntryId);
 }

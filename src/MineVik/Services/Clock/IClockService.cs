@@ -1,0 +1,6 @@
+namespace MineVik.Services.Clock;
+
+public interface IClockService
+{
+    DateTime Now { get; }
+}

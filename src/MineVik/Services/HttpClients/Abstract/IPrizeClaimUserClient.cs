@@ -1,0 +1,8 @@
+using MineVik.Data.Models;
+
+namespace MineVik.Services.HttpClients.Abstract;
+
+public interface IPrizeClaimUserClient
+{
+    Task<PrizeClaimKeyItem?> GetUserPrizeClaimKey(string campaignKeyName);
+}
