@@ -34,9 +34,10 @@ public static class RewardsEndpoints
                 var p = state.Rewards.PromotionOptIn;
                 var isOpen = IsOpen(p);
                 var isIn = p.OptedIn.Contains(e.EmployeeNumber);
-                var message = isIn ? p.OptedInMessage : e.IsOnLeave && isOpen ? p.OnLeaveMessage : isOpen ? p.RegisterMessage : p.MissedMessage;
+                var onLeave = IsOnLeave(p, e);
+                var message = isIn ? p.OptedInMessage : onLeave && isOpen ? p.OnLeaveMessage : isOpen ? p.RegisterMessage : p.MissedMessage;
                 return Api.Ok(new { p.OptInSegmentKeyName, p.OptInSegmentDateEnd, IsOptInPeriodOpen = isOpen, IsUserInOptInSegment = isIn,
-                    IsUserOnLeave = e.IsOnLeave, Message = message, Content = new { p.Content } });
+                    IsUserOnLeave = onLeave, Message = message, Content = new { p.Content } });
             }
         });
         api.MapPost("/promotion-opt-in", (OptInRequest request, HttpContext ctx, StubState state) =>
@@ -47,7 +48,7 @@ public static class RewardsEndpoints
                 var p = state.Rewards.PromotionOptIn;
                 if (request.OptInSegmentKeyName != p.OptInSegmentKeyName)
                     return Results.ValidationProblem(new Dictionary<string, string[]> { ["OptInSegmentKeyName"] = ["Unknown promotion."] });
-                if (!IsOpen(p) || e.IsOnLeave) return Api.Error("The promotion is not open to you.");
+                if (!IsOpen(p) || IsOnLeave(p, e)) return Api.Error("The promotion is not open to you.");
                 if (!p.OptedIn.Contains(e.EmployeeNumber)) p.OptedIn.Add(e.EmployeeNumber);
                 return Api.Ok(new { Toast = new { Body = p.ToastBody } });
             }
@@ -90,6 +91,8 @@ public static class RewardsEndpoints
     }
 
     private static bool IsOpen(PromotionOptInState p) => DateTime.UtcNow >= p.OptInSegmentDateStart && DateTime.UtcNow <= p.OptInSegmentDateEnd;
+
+    private static bool IsOnLeave(PromotionOptInState p, Employee e) => e.IsOnLeave || p.OnLeaveDuringPeriod.Contains(e.EmployeeNumber);
 
     private static IEnumerable<object> Options(List<DropDownOption> options) => options.Select((o, i) => new { o.Value, o.Text, IsSelected = i == 0 });
 }

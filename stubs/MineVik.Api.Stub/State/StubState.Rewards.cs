@@ -50,6 +50,7 @@ public class PromotionOptInState
     public string ToastBody { get; set; } = "";
     public string Content { get; set; } = "";
     public List<string> OptedIn { get; set; } = [];
+    public List<string> OnLeaveDuringPeriod { get; set; } = [];
 }
 
 public record DropDownOption(string Value, string Text);
