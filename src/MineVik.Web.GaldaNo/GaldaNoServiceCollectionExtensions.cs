@@ -2,6 +2,7 @@ using Blazored.LocalStorage;
 using Blazored.Toast;
 using Microsoft.AspNetCore.Components.Authorization;
 using MineVik.Services.Auth;
+using MineVik.Services.Clock;
 using MineVik.Services.HttpClients;
 using MineVik.Services.HttpClients.Abstract;
 using MineVik.Services.Metric;
@@ -59,6 +60,12 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddApiClient<IMobileAppClient, MobileAppClient>(configuration);
         services.AddApiClient<ISiteEventClient, SiteEventClient>(configuration);
         services.AddApiClient<IAccountClient, AccountClient>(configuration);
+
+        services.AddSingleton<IClockService, ClockService>();
+        services.AddApiClient<IPrizeClaimUserClient, PrizeClaimUserClient>(configuration);
+        services.AddApiClient<IPrizeClaimClient, PrizeClaimClient>(configuration);
+        services.AddApiClient<IPromotionOptInClient, PromotionOptInClient>(configuration);
+        services.AddApiClient<IPrizeOrderClient, PrizeOrderClient>(configuration);
         return services;
     }
 

@@ -30,5 +30,6 @@ api.MapWebPortalEndpoints();
 api.MapContentEndpoints();
 api.MapRoadshowsEndpoints();
 app.MapSiteEventEndpoints();
+api.MapRewardsEndpoints(app);
 
 app.Run();
