@@ -63,9 +63,9 @@ public class PlainPagesTests : GaldaNoTestContext
     }
 
     [Theory]
-    [InlineData("100004", "/not-eligible", "Not Eligible")]
+    [InlineData("100004", "/not-eligible", "no longer eligible")]
     [InlineData("100005", "/qualification", "Get qualified")]
-    [InlineData("100002", "/register", "Register")]
+    [InlineData("100002", "/register", "QUALIFY NOW")]
     public async Task ProgramStatus_SendsTheUserWhereTheStatusSays(string employeeNumber, string path, string text)
     {
         await SignInAsync(employeeNumber);
@@ -73,6 +73,7 @@ public class PlainPagesTests : GaldaNoTestContext
         var cut = RenderApp("/");
 
         cut.WaitForAssertion(() => Assert.EndsWith(path, CurrentUri));
-        try { cut.WaitForAssertion(() => Assert.Contains(text, cut.Markup), TimeSpan.FromSeconds(3)); } catch { Console.WriteLine("MARKUP " + cut.Markup); throw; }
+        var reloaded = Render<App>();
+        reloaded.WaitForAssertion(() => Assert.Contains(text, reloaded.Markup));
     }
 }

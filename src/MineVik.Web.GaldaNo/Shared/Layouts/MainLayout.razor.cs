@@ -68,7 +68,7 @@ public partial class MainLayout : LayoutComponentBase, IAsyncDisposable
         redirectUrl = await RedirectService.TryGetRedirectByProgramStatusAsync();
         if (!string.IsNullOrWhiteSpace(redirectUrl))
         {
-            this.NavigationManager.NavigateTo(redirectUrl, false, false);
+            this.NavigationManager.NavigateTo(redirectUrl, true, false);
             return;
         }
 
