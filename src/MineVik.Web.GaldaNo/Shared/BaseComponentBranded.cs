@@ -1,6 +1,5 @@
-using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using MineVik.Components.Show;
+using MineVik.Components;
 using MineVik.Web.GaldaNo.Shared.Show;
 
 namespace MineVik.Web.GaldaNo.Shared;
@@ -8,24 +7,17 @@ namespace MineVik.Web.GaldaNo.Shared;
 /// <summary>
 /// A public page that loads its data: it shows the loading state, then any error in the branded form.
 /// </summary>
-public abstract class BaseComponentBranded : ComponentBase
+public abstract class BaseComponentBranded : BaseComponent
 {
-    public bool IsLoading { get; set; } = true;
-
-    public string ErrorMessage { get; set; }
-
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        if (IsLoading)
+        if (IsLoading || string.IsNullOrWhiteSpace(ErrorMessage))
         {
-            builder.OpenComponent<ShowLoading>(0);
-            builder.CloseComponent();
+            base.BuildRenderTree(builder);
+            return;
         }
-        else if (!string.IsNullOrWhiteSpace(ErrorMessage))
-        {
-            builder.OpenComponent<ShowErrorBranded>(1);
-            builder.AddAttribute(2, nameof(ShowErrorBranded.ErrorMessage), ErrorMessage);
-            builder.CloseComponent();
-        }
+        builder.OpenComponent<ShowErrorBranded>(1);
+        builder.AddAttribute(2, nameof(ShowErrorBranded.ErrorMessage), ErrorMessage);
+        builder.CloseComponent();
     }
 }
