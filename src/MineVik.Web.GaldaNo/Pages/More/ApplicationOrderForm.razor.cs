@@ -7,8 +7,7 @@ using MineVik.Services.HttpClients.Abstract;
 using MineVik.Web.GaldaNo.Shared.Layouts;
 using MineVik.Web.GaldaNo.Shared.Modals;
 using MineVik.Web.GaldaNo.Shared.Toast;
-using MineVik.Web.Shared.Services.HttpClients;
-using MineVik.Web.Shared.Services.JsInterop;
+using Blazored.Toast;
 using Blazored.Modal;
 using Blazored.Modal.Services;
 using Blazored.Toast.Services;
@@ -31,7 +30,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
         {
             "AL", "AK", "AR", "AZ", "CA", "CO", "CT", "DC", "DE", "FL",
             "GA", "HI", "IA", "ID", "IL", "IN", "KS", "KY", "LA", "MA",
-            "MD", "ME", "MI", "MN", "MO", "MS", "MT", "NC", "NE", "NJ",
+            "MD", "ME", "MI", "MN", "MO", "MS", "MT", "NC", "NE", "NH", "NJ",
             "NM", "NV", "NY", "ND", "OH", "OK", "OR", "PA", "RI", "SC",
             "SD", "TN", "TX", "UT", "VT", "VA", "WA", "WI", "WV", "WY"
         };
@@ -196,6 +195,10 @@ namespace MineVik.Web.GaldaNo.Pages.More
 
             builder.OpenComponent<ValidationSummary>(12);
             builder.CloseComponent();
+            if (_serverErrorMessage.Value is not null)
+            {
+                builder.AddMarkupContent(88, $"<p class=\"text-danger\">{_serverErrorMessage}</p>");
+            }
 
             builder.OpenElement(13, "div");
             builder.AddAttribute(14, "class", "col-12 p-1");

@@ -1,6 +1,5 @@
 using MineVik.Api.Models;
 using MineVik.Api.Models.GiftCardApi;
-using MineVik.Web.GaldaNo.Shared.Base;
 using MineVik.Web.GaldaNo.Shared.Content;
 using MineVik.Web.GaldaNo.Shared.PerformanceTier;
 using MineVik.Components.Channel;
@@ -729,7 +728,6 @@ public class Index : BaseGaldaNoAuthPage
 
         _ticketMobileAppSmartDownloadLink = Configuration.GetValue<string>("TicketMobileAppSmartDownloadLink");
         _mapItem = await MapClient.GetCaldadexMap();
-        _isLoading = false;
 
         if (_mapItem is null)
         {
@@ -760,6 +758,7 @@ public class Index : BaseGaldaNoAuthPage
         {
             _giftCardErrorMessage = "Failed to load gift card rewards.";
         }
+        _isLoading = false;
 
         StateHasChanged();
     }

@@ -22,9 +22,6 @@ public partial class MoreLayout : LayoutComponentBase, IAsyncDisposable
     [Inject]
     private IRewardService RewardService { get; set; }
     [Inject]
-
-    private ISupportService SupportService { get; set; }
-    [Inject]
     private IJSRuntime JsRuntime { get; set; }
     [Inject]
     private IApplicationOrderClient ApplicationOrderClient { get; set; }
@@ -68,7 +65,7 @@ public partial class MoreLayout : LayoutComponentBase, IAsyncDisposable
         _ = Task.Run(async () =>
             {
                 _isRewardsIndicatorEnabled = await RewardService.GetIsMoreRewardsIndicatorsEnabled();
-                this.StateHasChanged();
+                await InvokeAsync(StateHasChanged);
             }
         );
     }

@@ -2,7 +2,6 @@ using MineVik.Api.Models;
 using MineVik.Api.Models.PerformanceTier;
 using MineVik.Components;
 using MineVik.Services.HttpClients.Abstract;
-using MineVik.Web.GaldaNo.Shared.PerformanceTier.Enums;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 

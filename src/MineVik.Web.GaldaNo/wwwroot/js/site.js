@@ -1,1 +1,44 @@
 // Functions that the app's components call through IJSRuntime, in their plainest working form.
+
+// intro.js stand-in: hints become tooltips; the tour shows each [data-step] element's title and text in a box with a Next button.
+function initializeIntroJsHints(id) {
+    document.querySelectorAll('#' + id + ' [data-intro]').forEach(function (el) { el.title = el.getAttribute('data-intro').replace(/<[^>]+>/g, ''); });
+}
+
+function startIntroJs(id) {
+    var steps = Array.from(document.querySelectorAll('#' + id + ' [data-step]')).sort(function (a, b) { return a.dataset.step - b.dataset.step; });
+    var box = document.createElement('div'), i = 0;
+    box.className = 'introjs-standin card card-body';
+    box.style.cssText = 'position:fixed;bottom:20px;right:20px;z-index:2000;max-width:320px';
+    function next() {
+        if (i >= steps.length) { box.remove(); return; }
+        var step = steps[i++];
+        step.scrollIntoView({ block: 'center' });
+        box.innerHTML = (step.dataset.title || '') + '<p>' + step.dataset.intro + '</p><button type="button" class="btn btn-sm btn-primary">' + (i < steps.length ? 'Next' : 'Done') + '</button>';
+        box.querySelector('button').onclick = next;
+    }
+    document.body.appendChild(box);
+    next();
+}
+
+// Historical tables: each .toggle shows or hides the .inner list that follows it (closed at first).
+function initializeHistoricalTable(id) {
+    document.querySelectorAll('#' + id + ' .toggle').forEach(function (toggle) {
+        var inner = toggle.nextElementSibling;
+        if (!inner || !inner.classList.contains('inner') || toggle.dataset.init) return;
+        toggle.dataset.init = '1';
+        inner.style.display = 'none';
+        toggle.style.cursor = 'pointer';
+        toggle.addEventListener('click', function () { inner.style.display = inner.style.display === 'none' ? '' : 'none'; });
+    });
+}
+
+// Flipper accordions: a .flipper-accordion-toggle opens or closes the .flipper-accordion-body of its accordion.
+function initializeFlipperAccordions(id) {
+    document.querySelectorAll('#' + id + ' .flipper-accordion-toggle').forEach(function (toggle) {
+        toggle.addEventListener('click', function () {
+            var body = toggle.closest('.flipper-accordion').querySelector('.flipper-accordion-body');
+            body.style.display = body.style.display === 'none' ? '' : 'none';
+        });
+    });
+}

@@ -8,4 +8,6 @@ namespace MineVik.Services.HttpClients;
 public class GiftCardClient(HttpClient httpClient, IUserSessionStorage userSessionStorage) : BaseHttpClient(httpClient, userSessionStorage), IGiftCardClient
 {
     public Task<ApiResponse<IEnumerable<GiftCardItemResponseV2>>> GetGiftCards() => GetAsync<IEnumerable<GiftCardItemResponseV2>>("api/gift-cards");
+
+    public Task<ApiResponse<GiftCardSummaryResponse>> GetSummary() => GetAsync<GiftCardSummaryResponse>("api/gift-cards/summary");
 }

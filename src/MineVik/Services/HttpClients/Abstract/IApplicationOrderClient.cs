@@ -6,4 +6,12 @@ namespace MineVik.Services.HttpClients.Abstract;
 public interface IApplicationOrderClient
 {
     Task<ApiResponse<ApplicationOrderFormStatusItem>> GetFormStatus();
+
+    Task<HttpResult<ApplicationOrderAddressVerificationItem>> PostAddressVerification(ApplicationOrderSubmission submission);
+
+    Task<HttpResult<ApplicationOrderPlacedResultItem>> PostApplicationOrder(ApplicationOrderSubmission submission);
+
+    Task<ApiResponse<ApplicationOrderHistoryItem>> GetHistory();
+
+    bool TryParseErrorResponse(string rawResponse, out ValidationProblemDetailsItem? validationProblemDetailsItem);
 }

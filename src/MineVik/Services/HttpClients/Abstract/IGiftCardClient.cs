@@ -6,4 +6,6 @@ namespace MineVik.Services.HttpClients.Abstract;
 public interface IGiftCardClient
 {
     Task<ApiResponse<IEnumerable<GiftCardItemResponseV2>>> GetGiftCards();
+
+    Task<ApiResponse<GiftCardSummaryResponse>> GetSummary();
 }

@@ -5,4 +5,6 @@ namespace MineVik.Services.HttpClients.Abstract;
 public interface IMapClient
 {
     Task<ApiResponse<MapSummaryItem>> GetCurrentSummary();
+
+    Task<MapItem?> GetCaldadexMap();
 }
