@@ -34,6 +34,7 @@ function disposeModalEvents(elementId) {
         entry.element.removeEventListener('click', entry.handler);
         delete modalEventHandlers[elementId];
     }
+}
 
 // intro.js stand-in: hints become tooltips; the tour shows each [data-step] element's title and text in a box with a Next button.
 function initializeIntroJsHints(id) {
