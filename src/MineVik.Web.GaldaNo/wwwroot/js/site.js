@@ -36,13 +36,19 @@ function disposeModalEvents(elementId) {
     }
 }
 
+// Elements matching a selector inside the element with the given id (ids may start with a digit, so no '#id' selector).
+function findIn(id, selector) {
+    var root = document.getElementById(id);
+    return root ? Array.from(root.querySelectorAll(selector)) : [];
+}
+
 // intro.js stand-in: hints become tooltips; the tour shows each [data-step] element's title and text in a box with a Next button.
 function initializeIntroJsHints(id) {
-    document.querySelectorAll('#' + id + ' [data-intro]').forEach(function (el) { el.title = el.getAttribute('data-intro').replace(/<[^>]+>/g, ''); });
+    findIn(id, '[data-intro]').forEach(function (el) { el.title = el.getAttribute('data-intro').replace(/<[^>]+>/g, ''); });
 }
 
 function startIntroJs(id) {
-    var steps = Array.from(document.querySelectorAll('#' + id + ' [data-step]')).sort(function (a, b) { return a.dataset.step - b.dataset.step; });
+    var steps = findIn(id, '[data-step]').sort(function (a, b) { return a.dataset.step - b.dataset.step; });
     var box = document.createElement('div'), i = 0;
     box.className = 'introjs-standin card card-body';
     box.style.cssText = 'position:fixed;bottom:20px;right:20px;z-index:2000;max-width:320px';
@@ -59,7 +65,7 @@ function startIntroJs(id) {
 
 // Historical tables: each .toggle shows or hides the .inner list that follows it (closed at first).
 function initializeHistoricalTable(id) {
-    document.querySelectorAll('#' + id + ' .toggle').forEach(function (toggle) {
+    findIn(id, '.toggle').forEach(function (toggle) {
         var inner = toggle.nextElementSibling;
         if (!inner || !inner.classList.contains('inner') || toggle.dataset.init) return;
         toggle.dataset.init = '1';
@@ -71,7 +77,7 @@ function initializeHistoricalTable(id) {
 
 // Flipper accordions: a .flipper-accordion-toggle opens or closes the .flipper-accordion-body of its accordion.
 function initializeFlipperAccordions(id) {
-    document.querySelectorAll('#' + id + ' .flipper-accordion-toggle').forEach(function (toggle) {
+    findIn(id, '.flipper-accordion-toggle').forEach(function (toggle) {
         toggle.addEventListener('click', function () {
             var body = toggle.closest('.flipper-accordion').querySelector('.flipper-accordion-body');
             body.style.display = body.style.display === 'none' ? '' : 'none';
