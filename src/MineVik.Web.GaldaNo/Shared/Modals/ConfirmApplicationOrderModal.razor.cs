@@ -1,5 +1,6 @@
 using MineVik.Api.Models.ApplicationOrder;
 using MineVik.Services.HttpClients.Abstract;
+using MineVik.Web.Shared.Data.Models;
 using Blazored.Modal;
 using Blazored.Modal.Services;
 using Microsoft.AspNetCore.Components;
