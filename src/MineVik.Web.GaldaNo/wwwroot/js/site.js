@@ -12,7 +12,7 @@ function scrollToLastReplyInContainer(containerId) {
     if (entries.length) entries[entries.length - 1].scrollIntoView();
 }
 
-// Content (issue 4): expandables, back-to-source links, videos, banner rotation, historical tables.
+// Content: expandables, back-to-source links, videos, banner rotation.
 function initializeExpandables(id) {
     const root = document.getElementById(id);
     if (!root) return;
@@ -58,19 +58,6 @@ function initializeSYWBannner(className) {
     });
 }
 
-function initializeHistoricalTable(id) {
-    document.getElementById(id)?.querySelectorAll('table.historical-table').forEach(t => {
-        const rows = [...t.querySelectorAll('tbody tr')].slice(5);
-        if (!rows.length) return;
-        rows.forEach(r => r.style.display = 'none');
-        const button = document.createElement('button');
-        button.className = 'btn btn-link';
-        button.textContent = 'Show all';
-        button.onclick = () => { rows.forEach(r => r.style.display = ''); button.remove(); };
-        t.after(button);
-    });
-}
-
 // Stand-in for the outside personalised-video player (IDM): shows which claim key it plays.
 function idmCreate(prizeClaimKey) {
     const player = document.getElementById('idm_player');
@@ -105,4 +92,53 @@ function disposeModalEvents(elementId) {
         entry.element.removeEventListener('click', entry.handler);
         delete modalEventHandlers[elementId];
     }
+}
+
+// Elements matching a selector inside the element with the given id (ids may start with a digit, so no '#id' selector).
+function findIn(id, selector) {
+    var root = document.getElementById(id);
+    return root ? Array.from(root.querySelectorAll(selector)) : [];
+}
+
+// intro.js stand-in: hints become tooltips; the tour shows each [data-step] element's title and text in a box with a Next button.
+function initializeIntroJsHints(id) {
+    findIn(id, '[data-intro]').forEach(function (el) { el.title = el.getAttribute('data-intro').replace(/<[^>]+>/g, ''); });
+}
+
+function startIntroJs(id) {
+    var steps = findIn(id, '[data-step]').sort(function (a, b) { return a.dataset.step - b.dataset.step; });
+    var box = document.createElement('div'), i = 0;
+    box.className = 'introjs-standin card card-body';
+    box.style.cssText = 'position:fixed;bottom:20px;right:20px;z-index:2000;max-width:320px';
+    function next() {
+        if (i >= steps.length) { box.remove(); return; }
+        var step = steps[i++];
+        step.scrollIntoView({ block: 'center' });
+        box.innerHTML = (step.dataset.title || '') + '<p>' + step.dataset.intro + '</p><button type="button" class="btn btn-sm btn-primary">' + (i < steps.length ? 'Next' : 'Done') + '</button>';
+        box.querySelector('button').onclick = next;
+    }
+    document.body.appendChild(box);
+    next();
+}
+
+// Historical tables: each .toggle shows or hides the .inner list that follows it (closed at first).
+function initializeHistoricalTable(id) {
+    findIn(id, '.toggle').forEach(function (toggle) {
+        var inner = toggle.nextElementSibling;
+        if (!inner || !inner.classList.contains('inner') || toggle.dataset.init) return;
+        toggle.dataset.init = '1';
+        inner.style.display = 'none';
+        toggle.style.cursor = 'pointer';
+        toggle.addEventListener('click', function () { inner.style.display = inner.style.display === 'none' ? '' : 'none'; });
+    });
+}
+
+// Flipper accordions: a .flipper-accordion-toggle opens or closes the .flipper-accordion-body of its accordion.
+function initializeFlipperAccordions(id) {
+    findIn(id, '.flipper-accordion-toggle').forEach(function (toggle) {
+        toggle.addEventListener('click', function () {
+            var body = toggle.closest('.flipper-accordion').querySelector('.flipper-accordion-body');
+            body.style.display = body.style.display === 'none' ? '' : 'none';
+        });
+    });
 }

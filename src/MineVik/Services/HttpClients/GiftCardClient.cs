@@ -13,4 +13,6 @@ public class GiftCardClient(HttpClient httpClient, IUserSessionStorage userSessi
         SendAsync<GiftCardItemResponseV2>(HttpMethod.Patch, "api/gift-cards/redemption", model);
 
     public Task<ApiResponse<Guid>> DeleteGiftCard(Guid giftCardEntryId) => SendAsync<Guid>(HttpMethod.Delete, $"api/gift-cards/{giftCardEntryId}");
+
+    public Task<ApiResponse<GiftCardSummaryResponse>> GetSummary() => GetAsync<GiftCardSummaryResponse>("api/gift-cards/summary");
 }

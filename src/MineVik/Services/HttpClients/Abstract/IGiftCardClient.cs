@@ -10,4 +10,6 @@ public interface IGiftCardClient
     Task<ApiResponse<GiftCardItemResponseV2>> PatchGiftCardRedemption(GiftCardSelectVendorModel model);
 
     Task<ApiResponse<Guid>> DeleteGiftCard(Guid giftCardEntryId);
+
+    Task<ApiResponse<GiftCardSummaryResponse>> GetSummary();
 }
