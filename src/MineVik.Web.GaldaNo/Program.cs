@@ -1,4 +1,8 @@
+using System.Globalization;
 using MineVik.Web.GaldaNo;
+
+// The program's amounts are US dollars, whatever the machine's locale.
+CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
 
 var builder = WebApplication.CreateBuilder(args);
 builder.WebHost.UseStaticWebAssets();

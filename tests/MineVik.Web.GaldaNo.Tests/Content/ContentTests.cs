@@ -7,8 +7,6 @@ namespace MineVik.Web.GaldaNo.Tests.Content;
 
 public class ContentTests : GaldaNoTestContext
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
     private static string Text(AngleSharp.Dom.IElement e) => Regex.Replace(e.TextContent, @"\s+", " ").Trim();
 
     [Fact]
@@ -22,7 +20,7 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp("/");
 
-        cut.WaitForAssertion(() => Assert.True(cut.FindAll(".tier-status, .tier-milestone-progress, .homepage-banner-carousel, .display-content").Count > 6), Wait);
+        cut.WaitForAssertion(() => Assert.True(cut.FindAll(".tier-status, .tier-milestone-progress, .homepage-banner-carousel, .display-content").Count > 6));
         Assert.Contains("Check your tier", cut.Find(".display-content").TextContent);
         Assert.Contains($"You're at {tiers[current].PerformanceTierTypeName.Replace(" ", "")} tier (${tiers[current].PaymentPerApproval:N0} each)", Text(cut.Find(".tier-status")));
         Assert.Equal($"${StubState.Earnings(e):N0}", Text(cut.Find(".tier-earnings-total")));
@@ -43,10 +41,10 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp("/help");
 
-        cut.WaitForAssertion(() => Assert.Equal(StubState.GlobalMessage!.Text, Text(cut.Find(".global-message"))), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(StubState.GlobalMessage!.Text, Text(cut.Find(".global-message"))));
         lock (StubState) StubState.GlobalMessage = StubState.GlobalMessage with { Text = "Roadshow tomorrow" };
         Services.GetRequiredService<ISyncService>().TriggerRefreshGlobalMessage();
-        cut.WaitForAssertion(() => Assert.Equal("Roadshow tomorrow", Text(cut.Find(".global-message"))), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("Roadshow tomorrow", Text(cut.Find(".global-message"))));
     }
 
     [Theory]
@@ -68,7 +66,7 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp(url);
 
-        cut.WaitForAssertion(() => cut.Find(".display-content").MarkupMatches($"<div id:ignore class=\"display-content\">{html}</div>"), Wait);
+        cut.WaitForAssertion(() => cut.Find(".display-content").MarkupMatches($"<div id:ignore class=\"display-content\">{html}</div>"));
     }
 
     [Fact]
@@ -78,7 +76,7 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp("/c/no-such-page");
 
-        cut.WaitForAssertion(() => Assert.Contains("Unable to load content.", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Unable to load content.", cut.Markup));
         Assert.Empty(cut.FindAll(".display-content"));
     }
 
@@ -87,7 +85,7 @@ public class ContentTests : GaldaNoTestContext
     {
         await SignInAsync("100001");
         var cut = RenderApp("/more/videos");
-        cut.WaitForAssertion(() => cut.Find(".display-content"), Wait);
+        cut.WaitForAssertion(() => cut.Find(".display-content"));
         var content = cut.FindComponent<MineVik.Web.GaldaNo.Shared.Content.DisplayContent>().Instance;
 
         await cut.InvokeAsync(() => content.TrackVideoPlay("cyv-2026-intro"));
@@ -104,7 +102,7 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp("/roadshowtogo/technical-tips");
 
-        cut.WaitForAssertion(() => Assert.Contains(StubState.Content.Single(c => c.HttpFriendlyName == shown).Html, cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.Contains(StubState.Content.Single(c => c.HttpFriendlyName == shown).Html, cut.Markup));
         Assert.DoesNotContain(StubState.Content.Single(c => c.HttpFriendlyName == hidden).Html, cut.Markup);
         Assert.Single(cut.FindAll(".display-content"));
     }
@@ -118,7 +116,7 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp("/more/team");
 
-        cut.WaitForAssertion(() => Assert.Equal([first, second], cut.FindAll(".team-wrapper h4").Select(h => h.TextContent)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal([first, second], cut.FindAll(".team-wrapper h4").Select(h => h.TextContent)));
         Assert.Contains("is-match", cut.FindAll(".team-wrapper")[0].ClassName);
         Assert.DoesNotContain("is-match", cut.FindAll(".team-wrapper")[1].ClassName);
         Assert.Contains(hubs, cut.Find(".team-wrapper strong").TextContent);
@@ -131,7 +129,7 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp("/more/scripts");
 
-        cut.WaitForAssertion(() => Assert.Equal(StubState.TeamAndFaqs.CommonQuestions.Select(q => q.Text), cut.FindAll(".accordion-wrapper .accordion-title").Select(b => b.TextContent)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(StubState.TeamAndFaqs.CommonQuestions.Select(q => q.Text), cut.FindAll(".accordion-wrapper .accordion-title").Select(b => b.TextContent)));
     }
 
     [Theory]
@@ -143,7 +141,7 @@ public class ContentTests : GaldaNoTestContext
 
         var cut = RenderApp("/more");
 
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("a[href='more/team']")), Wait);
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("a[href='more/team']")));
         Assert.Equal(offered, cut.FindAll("a[href='more/application-order/form']").Any());
     }
 
@@ -152,16 +150,16 @@ public class ContentTests : GaldaNoTestContext
     {
         await SignInAsync("200001");
         var cut = RenderApp("/more");
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("a[href='more/rewards']")), Wait);
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("a[href='more/rewards']")));
         Assert.Empty(cut.FindAll("a[href='more/rewards'] sup"));
 
         var card = new GiftCard { Id = Guid.NewGuid(), EmployeeNumber = "200001", CardAmount = 20, RedeemByDate = DateTime.UtcNow.AddMonths(1) };
         lock (StubState) StubState.GiftCards.Add(card);
         await Services.GetRequiredService<IRewardService>().TriggerRefreshUnclaimedGiftCardCount();
-        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("a[href='more/rewards'] sup")), Wait);
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("a[href='more/rewards'] sup")));
 
         lock (StubState) card.RedeemedOn = DateTime.UtcNow;
         await Services.GetRequiredService<IRewardService>().TriggerRefreshUnclaimedGiftCardCount();
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("a[href='more/rewards'] sup")), Wait);
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("a[href='more/rewards'] sup")));
     }
 }

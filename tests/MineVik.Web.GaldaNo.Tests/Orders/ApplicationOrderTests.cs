@@ -9,7 +9,7 @@ public class ApplicationOrderTests : GaldaNoTestContext
     {
         await SignInAsync(employeeNumber);
         var cut = RenderApp("/more/application-order/form");
-        cut.WaitForAssertion(() => cut.Find("form"), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => cut.Find("form"));
         return cut;
     }
 
@@ -41,17 +41,17 @@ public class ApplicationOrderTests : GaldaNoTestContext
         Assert.DoesNotContain("amon carter boulevard", confirm);
         cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Contains("Submit")).Click();
 
-        cut.WaitForAssertion(() => Assert.EndsWith("/more/application-order/tracking-history", CurrentUri), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.EndsWith("/more/application-order/tracking-history", CurrentUri));
         var order = StubState.ApplicationOrder.Orders.Single(o => o.EmployeeNumber == "100001" && o.OrderNumber != "10001");
         Assert.Equal(("4333 AMON CARTER BLVD", "FORT WORTH", "TX", "76155", "AF", 500, true),
             (order.Address1, order.City, order.State, order.ZipCode, order.Initials, order.ApplicationQuantity, order.ArePensOrdered));
-        cut.WaitForAssertion(() => Assert.Contains(order.TrackingNumber, cut.Markup), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Contains(order.TrackingNumber, cut.Markup));
         Assert.Contains($"Order #{order.OrderNumber}", cut.Find(".flipper-accordion-toggle").TextContent);
         Assert.Contains("Order placed", cut.Markup);
         Assert.Equal(2, cut.FindAll(".flipper-accordion").Count);
 
         Services.GetRequiredService<NavigationManager>().NavigateTo("/more/application-order/form");
-        cut.WaitForAssertion(() => Assert.Contains("Your order has been submitted.", cut.Markup), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Contains("Your order has been submitted.", cut.Markup));
     }
 
     [Theory]
@@ -125,7 +125,7 @@ public class ApplicationOrderTests : GaldaNoTestContext
 
         var cut = RenderApp("/more/application-order/form");
 
-        cut.WaitForAssertion(() => Assert.Contains(message, cut.Markup), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Contains(message, cut.Markup));
         Assert.Empty(cut.FindAll("form"));
     }
 }

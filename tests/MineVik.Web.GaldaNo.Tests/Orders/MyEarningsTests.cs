@@ -22,7 +22,7 @@ public class MyEarningsTests : GaldaNoTestContext
 
         var cut = RenderApp("/my-earnings");
 
-        cut.WaitForAssertion(() => Assert.Equal(month.Total.ToString("C0"), cut.Find(".amount").TextContent.Trim()), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Equal(month.Total.ToString("C0"), cut.Find(".amount").TextContent.Trim()));
         foreach (var tier in month.Tiers)
             Assert.Contains($"{tier.ApplicationCount} approved app{(tier.ApplicationCount == 1 ? "" : "s")} at {tier.PerformanceTierTypeName} ({tier.PaymentPerApproval:C0} each)", cut.Markup);
         Assert.Equal(month.Submitted.Count.ToString(), Cell(cut, "Total Applications RECEIVED1"));
@@ -44,7 +44,7 @@ public class MyEarningsTests : GaldaNoTestContext
 
         var cut = RenderApp("/my-earnings");
 
-        cut.WaitForAssertion(() => Assert.Equal(submitted.ToString(), Cell(cut, "Total Applications RECEIVED1")), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Equal(submitted.ToString(), Cell(cut, "Total Applications RECEIVED1")));
         Assert.Equal((submitted - paper).ToString(), Cell(cut, "- Digital Applications Received"));
         Assert.Equal(paper.ToString(), Cell(cut, "- Paper Applications Received"));
         Assert.Equal(e.Applications.Count(a => a.Status == ApplicationStatus.Pending).ToString(), cut.Find(".pending-applications th:last-child").TextContent.Trim());
@@ -55,7 +55,7 @@ public class MyEarningsTests : GaldaNoTestContext
     {
         await SignInAsync("200001");
         var cut = RenderApp("/my-earnings");
-        cut.WaitForAssertion(() => cut.Find("a[href='http://localhost/mobile-app/ticket']"), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => cut.Find("a[href='http://localhost/mobile-app/ticket']"));
 
         cut.Find("a[href='http://localhost/mobile-app/ticket']").Click();
 

@@ -6,7 +6,7 @@ public class MyProfileTests : GaldaNoTestContext
     {
         await SignInAsync(employeeNumber);
         var cut = RenderApp("/my-profile");
-        cut.WaitFor(() => Assert.NotEmpty(cut.Find("#PhoneNumber").GetAttribute("value")!));
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.Find("#PhoneNumber").GetAttribute("value")!));
         return cut;
     }
 
@@ -22,11 +22,11 @@ public class MyProfileTests : GaldaNoTestContext
         cut.Find("#smsCheck").Change(false);
         cut.Find("form").Submit();
 
-        cut.WaitFor(() => Assert.Contains("Your profile information has been updated.", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Your profile information has been updated.", cut.Markup));
         var employee = StubState.FindEmployee("100001")!;
         Assert.Equal(("214-555-0199", false), (employee.PhoneNumber, employee.SMS));
         var again = await OpenMyProfileAsync("100001");
-        again.WaitFor(() => Assert.Equal("214-555-0199", again.Find("#PhoneNumber").GetAttribute("value")));
+        again.WaitForAssertion(() => Assert.Equal("214-555-0199", again.Find("#PhoneNumber").GetAttribute("value")));
         Assert.Null(again.Find("#smsCheck").GetAttribute("checked"));
     }
 
@@ -43,7 +43,7 @@ public class MyProfileTests : GaldaNoTestContext
         cut.Find("#PhoneNumber").Change(phone);
         cut.Find("form").Submit();
 
-        cut.WaitFor(() => Assert.Equal(message, cut.Find($"{field} + .validation-message").TextContent));
+        cut.WaitForAssertion(() => Assert.Equal(message, cut.Find($"{field} + .validation-message").TextContent));
         Assert.Equal("ava.flores@example.com", StubState.FindEmployee("100001")!.EmailAddress);
     }
 
@@ -59,7 +59,7 @@ public class MyProfileTests : GaldaNoTestContext
         cut.Find("#PhoneNumber").Change(phone);
         cut.Find("form").Submit();
 
-        cut.WaitFor(() => Assert.Equal(message, cut.Find($"{field} + .validation-message").TextContent));
+        cut.WaitForAssertion(() => Assert.Equal(message, cut.Find($"{field} + .validation-message").TextContent));
         Assert.Equal("817-555-0142", StubState.FindEmployee("100001")!.PhoneNumber);
     }
 
@@ -73,7 +73,7 @@ public class MyProfileTests : GaldaNoTestContext
         cut.Find("#PhoneNumber").Change("(704) 555 0199");
         cut.Find("form").Submit();
 
-        cut.WaitFor(() => Assert.Contains("INFO UPDATED", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("INFO UPDATED", cut.Markup));
         Assert.Equal(("704-555-0199", "tom.baker@example.com"), (StubState.FindEmployee("200001")!.PhoneNumber, StubState.FindEmployee("200001")!.EmailAddress));
     }
 }

@@ -11,7 +11,7 @@ public class QualificationTests : GaldaNoTestContext
 
         var cut = RenderApp("/qualification");
 
-        cut.WaitFor(() => Assert.Contains("<h2>Get qualified</h2>", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("<h2>Get qualified</h2>", cut.Markup));
     }
 
     [Fact]
@@ -21,7 +21,7 @@ public class QualificationTests : GaldaNoTestContext
 
         var cut = RenderApp("/qualification");
 
-        cut.WaitFor(() => Assert.EndsWith("/qualification-on-leave", CurrentUri));
+        cut.WaitForAssertion(() => Assert.EndsWith("/qualification-on-leave", CurrentUri));
     }
 
     private IRenderedComponent<App> Answer(IRenderedComponent<App> cut, string button, params string[] answers)
@@ -42,26 +42,26 @@ public class QualificationTests : GaldaNoTestContext
     {
         await SignInAsync("100005");
         var cut = RenderApp("/qualification/quiz");
-        cut.WaitFor(() => Assert.Contains("When do you earn", Question(cut).TextContent));
+        cut.WaitForAssertion(() => Assert.Contains("When do you earn", Question(cut).TextContent));
         Assert.Equal(4, cut.FindAll("input[type=radio]").Count);
 
         Answer(cut, "#ButtonTakeTest_Next");
-        cut.WaitFor(() => Assert.Equal("You must select an answer.", cut.Find(".requiredstar").TextContent));
+        cut.WaitForAssertion(() => Assert.Equal("You must select an answer.", cut.Find(".requiredstar").TextContent));
         Assert.Contains("When do you earn", Question(cut).TextContent);
 
         Answer(cut, "#ButtonTakeTest_Next", "2");
-        cut.WaitFor(() => Assert.Equal(2, cut.FindAll("#RadioButtonTakeTest_AnswerTrue, #RadioButtonTakeTest_AnswerFalse").Count));
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("#RadioButtonTakeTest_AnswerTrue, #RadioButtonTakeTest_AnswerFalse").Count));
         Answer(cut, "#ButtonTakeTest_Next", "1");
-        cut.WaitFor(() => Assert.Equal(4, cut.FindAll("input[type=checkbox]").Count));
+        cut.WaitForAssertion(() => Assert.Equal(4, cut.FindAll("input[type=checkbox]").Count));
         Answer(cut, "#ButtonTakeTest_Previous", "1", "3");
-        cut.WaitFor(() => Assert.True(cut.Find("#RadioButtonTakeTest_AnswerTrue").HasAttribute("checked")));
+        cut.WaitForAssertion(() => Assert.True(cut.Find("#RadioButtonTakeTest_AnswerTrue").HasAttribute("checked")));
         Assert.False(cut.Find("#RadioButtonTakeTest_AnswerFalse").HasAttribute("checked"));
         Answer(cut, "#ButtonTakeTest_Next");
-        cut.WaitFor(() => Assert.Equal(["1", "3"], cut.FindAll("input[type=checkbox][checked]").Select(i => i.GetAttribute("value"))));
+        cut.WaitForAssertion(() => Assert.Equal(["1", "3"], cut.FindAll("input[type=checkbox][checked]").Select(i => i.GetAttribute("value"))));
         Answer(cut, "#ButtonTakeTest_Next");
         Answer(cut, "#ButtonTakeTest_CompleteTest", "3");
 
-        cut.WaitFor(() => Assert.Contains("You Are Now Qualified", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("You Are Now Qualified", cut.Markup));
         Assert.Equal("4", cut.Find("#LabelPassingScore_Pass").TextContent);
         Assert.Equal(MineVik.Api.Stub.QualificationStatus.Certified, StubState.FindEmployee("100005")!.QualificationStatus);
     }
@@ -71,17 +71,17 @@ public class QualificationTests : GaldaNoTestContext
     {
         await SignInAsync("100005");
         var cut = RenderApp("/qualification/quiz");
-        cut.WaitFor(() => Question(cut));
+        cut.WaitForAssertion(() => Question(cut));
 
         Answer(cut, "#ButtonTakeTest_Next", "1");
-        cut.WaitFor(() => cut.Find("#RadioButtonTakeTest_AnswerTrue"));
+        cut.WaitForAssertion(() => cut.Find("#RadioButtonTakeTest_AnswerTrue"));
         Answer(cut, "#ButtonTakeTest_Next", "1");
-        cut.WaitFor(() => cut.Find("input[type=checkbox]"));
+        cut.WaitForAssertion(() => cut.Find("input[type=checkbox]"));
         Answer(cut, "#ButtonTakeTest_Next", "1");
-        cut.WaitFor(() => Assert.Contains("Where do you ask", Question(cut).TextContent));
+        cut.WaitForAssertion(() => Assert.Contains("Where do you ask", Question(cut).TextContent));
         Answer(cut, "#ButtonTakeTest_CompleteTest", "3");
 
-        cut.WaitFor(() => Assert.Contains("You Did Not Qualify", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("You Did Not Qualify", cut.Markup));
         Assert.Equal("2", cut.Find("#LabelFailedIncorrectCount").TextContent);
         Assert.Equal(["1", "3"], cut.FindAll("#LabelIncorrectAnswer_Count").Select(e => e.TextContent));
         Assert.Contains("Your answer: Bonus miles", cut.FindAll(".answer-breakdown")[1].TextContent);
@@ -89,13 +89,13 @@ public class QualificationTests : GaldaNoTestContext
         Assert.Equal(MineVik.Api.Stub.QualificationStatus.NotStarted, StubState.FindEmployee("100005")!.QualificationStatus);
 
         cut.Find("#LinkButtonRetakeQuiz").Click();
-        cut.WaitFor(() => Assert.Contains("When do you earn", Question(cut).TextContent));
+        cut.WaitForAssertion(() => Assert.Contains("When do you earn", Question(cut).TextContent));
         Assert.Empty(cut.FindAll("input[checked]"));
         Answer(cut, "#ButtonTakeTest_Next", "2");
         Answer(cut, "#ButtonTakeTest_Next", "1");
         Answer(cut, "#ButtonTakeTest_Next", "1", "3");
         Answer(cut, "#ButtonTakeTest_CompleteTest", "1");
-        cut.WaitFor(() => cut.Find("#ButtonFailedTest_TryAgain").Click());
-        cut.WaitFor(() => Assert.StartsWith("https://learning.example.com/scorm/cyvivel-qualification-deck?employeeNumber=100005", CurrentUri));
+        cut.WaitForAssertion(() => cut.Find("#ButtonFailedTest_TryAgain").Click());
+        cut.WaitForAssertion(() => Assert.StartsWith("https://learning.example.com/scorm/cyvivel-qualification-deck?employeeNumber=100005", CurrentUri));
     }
 }

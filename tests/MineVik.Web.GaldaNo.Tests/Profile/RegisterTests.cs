@@ -7,15 +7,15 @@ public class RegisterTests : GaldaNoTestContext
     {
         await SignInAsync("100002");
         var cut = RenderApp("/my-profile");
-        cut.WaitFor(() => Assert.EndsWith("/register", CurrentUri));
-        cut.WaitFor(() => cut.Find("#EmailAddress"));
+        cut.WaitForAssertion(() => Assert.EndsWith("/register", CurrentUri));
+        cut.WaitForAssertion(() => cut.Find("#EmailAddress"));
 
         cut.Find("#EmailAddress").Change("maya@example.org");
         cut.Find("#ConfirmEmailAddress").Change("maya@example.org");
         cut.Find("#PhoneNumber").Change("312-555-0199");
         cut.Find("form").Submit();
 
-        cut.WaitFor(() => Assert.Contains("Get qualified", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Get qualified", cut.Markup));
         Assert.EndsWith("/qualification/start", CurrentUri);
         var employee = StubState.FindEmployee("100002")!;
         Assert.Equal((true, "maya@example.org", "312-555-0199"), (employee.IsRegistered, employee.EmailAddress, employee.PhoneNumber));
@@ -26,12 +26,12 @@ public class RegisterTests : GaldaNoTestContext
     {
         await SignInAsync("100002");
         var cut = RenderApp("/register");
-        cut.WaitFor(() => cut.Find("#PhoneNumber"));
+        cut.WaitForAssertion(() => cut.Find("#PhoneNumber"));
 
         cut.Find("#PhoneNumber").Change("012-555-0199");
         cut.Find("form").Submit();
 
-        cut.WaitFor(() => Assert.Equal("Enter a valid US cellphone number.", cut.Find("#PhoneNumber + .validation-message").TextContent));
+        cut.WaitForAssertion(() => Assert.Equal("Enter a valid US cellphone number.", cut.Find("#PhoneNumber + .validation-message").TextContent));
         Assert.False(StubState.FindEmployee("100002")!.IsRegistered);
     }
 }

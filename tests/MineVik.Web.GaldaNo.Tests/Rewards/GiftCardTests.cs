@@ -1,6 +1,6 @@
 namespace MineVik.Web.GaldaNo.Tests.Rewards;
 
-public class GiftCardTests : RewardsTestContext
+public class GiftCardTests : GaldaNoTestContext
 {
     private static readonly Guid Unclaimed50 = Guid.Parse("3f2b6c1e-8a4d-4d7e-9c11-2a5b7e9d0a01");
     private static readonly Guid Unclaimed100 = Guid.Parse("7c9e2a44-1b3f-4a8e-b6d2-5e8f0c3a9b02");

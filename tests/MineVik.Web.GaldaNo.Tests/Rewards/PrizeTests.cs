@@ -1,6 +1,6 @@
 namespace MineVik.Web.GaldaNo.Tests.Rewards;
 
-public class PrizeTests : RewardsTestContext
+public class PrizeTests : GaldaNoTestContext
 {
     [Fact]
     public async Task Reward_InItsDates_StartsTheVideoWithTheUsersClaimKey()

@@ -1,6 +1,6 @@
 namespace MineVik.Web.GaldaNo.Tests.Rewards;
 
-public class PromotionAndOrderTests : RewardsTestContext
+public class PromotionAndOrderTests : GaldaNoTestContext
 {
     private const string TicketOrder = "/m/2023/spring-splash/order/5a1f0c2e-3b4d-4e6f-8a9b-0c1d2e3f4a51";
     private const string ThankYou = "/m/2023/spring-splash/order/thankyou";

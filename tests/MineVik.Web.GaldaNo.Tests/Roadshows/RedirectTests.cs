@@ -6,9 +6,7 @@ namespace MineVik.Web.GaldaNo.Tests.Roadshows;
 
 public class RedirectTests : GaldaNoTestContext
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
-
-    private void WaitForUri(IRenderedComponent<App> cut, string uri) => cut.WaitForAssertion(() => Assert.Equal(uri, CurrentUri), Wait);
+    private void WaitForUri(IRenderedComponent<App> cut, string uri) => cut.WaitForAssertion(() => Assert.Equal(uri, CurrentUri));
 
     [Theory]
     [InlineData("/vrs", "https://events.example/roadshow/priya-shah?email=ava.flores%40example.com&employee=100001")]
@@ -28,7 +26,7 @@ public class RedirectTests : GaldaNoTestContext
 
         var cut = RenderApp("/vrs?femEmailAddress=nobody%40example.com");
 
-        cut.WaitForAssertion(() => Assert.Equal("No event portal was found for this manager.", cut.Find(".show-error").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("No event portal was found for this manager.", cut.Find(".show-error").TextContent));
     }
 
     [Theory]
@@ -49,7 +47,7 @@ public class RedirectTests : GaldaNoTestContext
 
         var cut = RenderApp("/mobile-app-download");
 
-        cut.WaitForAssertion(() => Assert.Equal("No mobile app is available for your channel.", cut.Find(".show-error").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("No mobile app is available for your channel.", cut.Find(".show-error").TextContent));
     }
 
     [Fact]
@@ -63,7 +61,7 @@ public class RedirectTests : GaldaNoTestContext
     {
         var cut = RenderApp("/aa/nope");
 
-        cut.WaitForAssertion(() => Assert.Contains("Failed to fetch redirect destination [SE100].", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Failed to fetch redirect destination [SE100].", cut.Markup));
         Assert.Contains("/error?m=", CurrentUri);
     }
 
@@ -93,7 +91,7 @@ public class RedirectTests : GaldaNoTestContext
 
         var cut = Render<StationToStation>(p => p.AddCascadingValue(Task.FromResult(new MyInfoItem { ChannelName = "Ticket" })));
 
-        cut.WaitForAssertion(() => Assert.Equal(["CLT", "PHL", "DCA"], cut.FindAll("ol.leaderboard-list li").Select(li => li.TextContent)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(["CLT", "PHL", "DCA"], cut.FindAll("ol.leaderboard-list li").Select(li => li.TextContent)));
         Assert.Equal(["11", "2", "0"], cut.FindAll("ul.leaderboard-list li").Select(li => li.TextContent));
         Assert.Contains("CONGRATULATIONS CLT ON YOUR WELL-DESERVED VICTORY!", cut.Find("h3").TextContent);
     }

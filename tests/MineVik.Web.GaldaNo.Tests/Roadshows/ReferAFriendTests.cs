@@ -4,13 +4,11 @@ namespace MineVik.Web.GaldaNo.Tests.Roadshows;
 
 public class ReferAFriendTests : GaldaNoTestContext
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
-
     private async Task<IRenderedComponent<App>> RenderReferAFriendAsync()
     {
         await SignInAsync("100001");
         var cut = RenderApp("/refer-a-friend");
-        cut.WaitForAssertion(() => cut.Find("#employeeNumberToRefer"), Wait);
+        cut.WaitForAssertion(() => cut.Find("#employeeNumberToRefer"));
         return cut;
     }
 
@@ -41,8 +39,8 @@ public class ReferAFriendTests : GaldaNoTestContext
 
         Refer(cut, "100006");
 
-        cut.WaitForAssertion(() => Assert.Equal("Sofia Rossi (100006) was added to your referrals.", cut.Find("#alertSuccess div").TextContent), Wait);
-        cut.WaitForAssertion(() => Assert.Contains("Sofia Rossi", Rows(cut, 0)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("Sofia Rossi (100006) was added to your referrals.", cut.Find("#alertSuccess div").TextContent));
+        cut.WaitForAssertion(() => Assert.Contains("Sofia Rossi", Rows(cut, 0)));
         Assert.Contains(StubState.Roadshows.Referrals, r => r.ReferrerEmployeeNumber == "100001" && r.EmployeeNumber == "100006" && r.IsCurrent);
     }
 
@@ -53,7 +51,7 @@ public class ReferAFriendTests : GaldaNoTestContext
 
         cut.Find("button.text-blue-7").Click();
 
-        cut.WaitForAssertion(() => Assert.Contains("Luis Ortega", Rows(cut, 0)), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Luis Ortega", Rows(cut, 0)));
         Assert.Contains("Luis Ortega (100003) was added to your referrals.", cut.Find("#alertSuccess").TextContent);
     }
 
@@ -68,7 +66,7 @@ public class ReferAFriendTests : GaldaNoTestContext
 
         Refer(cut, employeeNumber);
 
-        cut.WaitForAssertion(() => Assert.Equal(message, cut.Find("#alertDanger div").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(message, cut.Find("#alertDanger div").TextContent));
         Assert.Equal(4, StubState.Roadshows.Referrals.Count);
     }
 
@@ -82,7 +80,7 @@ public class ReferAFriendTests : GaldaNoTestContext
         Assert.Equal("Failed to load program status.", cut.Find("#alertDanger div").TextContent);
         Assert.Contains("Maya Chen", Rows(cut, 0));
         Refer(cut, "100006");
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("#alertDanger")), Wait);
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("#alertDanger")));
     }
 
     private class FailingPath(string path) : DelegatingHandler

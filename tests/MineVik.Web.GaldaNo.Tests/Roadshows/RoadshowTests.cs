@@ -4,14 +4,12 @@ namespace MineVik.Web.GaldaNo.Tests.Roadshows;
 
 public class RoadshowTests : GaldaNoTestContext
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
-
     private static Guid EventId(int n) => Guid.Parse($"00000000-0000-4000-8000-{n:D12}");
 
     private IRenderedComponent<App> RenderScheduleOfHub(string hub)
     {
         var cut = RenderApp("/roadshow-schedule");
-        cut.WaitForAssertion(() => cut.Find("select").Change(hub), Wait);
+        cut.WaitForAssertion(() => cut.Find("select").Change(hub));
         return cut;
     }
 
@@ -23,10 +21,10 @@ public class RoadshowTests : GaldaNoTestContext
         await SignInAsync("100001");
         var cut = RenderApp("/roadshow-schedule");
 
-        cut.WaitForAssertion(() => Assert.Equal("January 14 | Thursday", cut.Find(".roadshowschedule-day-row").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("January 14 | Thursday", cut.Find(".roadshowschedule-day-row").TextContent));
         cut.Find("select").Change("DFW");
 
-        cut.WaitForAssertion(() => Assert.Equal(["January 12 | Tuesday", "January 19 | Tuesday"], cut.FindAll(".roadshowschedule-day-row").Select(d => d.TextContent)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(["January 12 | Tuesday", "January 19 | Tuesday"], cut.FindAll(".roadshowschedule-day-row").Select(d => d.TextContent)));
         Assert.Equal(["0900 - 1300", "1400 - 1800", "1000 - 1400"], cut.FindAll(".roadshowschedule-time-range").Select(p => p.TextContent));
         Assert.Contains("Location: Terminal D, Crew Lounge", cut.Markup);
     }
@@ -37,7 +35,7 @@ public class RoadshowTests : GaldaNoTestContext
         await SignInAsync("100001");
         var cut = RenderScheduleOfHub("PHX");
 
-        cut.WaitForAssertion(() => Assert.Contains("There are no events scheduled at this time.", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("There are no events scheduled at this time.", cut.Markup));
     }
 
     [Fact]
@@ -45,16 +43,16 @@ public class RoadshowTests : GaldaNoTestContext
     {
         await SignInAsync("100001");
         var cut = RenderScheduleOfHub("DFW");
-        cut.WaitForAssertion(() => Assert.Equal(["ADD TO CALENDAR", "ADD TO CALENDAR", "REMOVE FROM CALENDAR"], ActionTexts(cut)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(["ADD TO CALENDAR", "ADD TO CALENDAR", "REMOVE FROM CALENDAR"], ActionTexts(cut)));
 
         cut.FindAll(".roadshowschedule-day-row + div button")[0].Click();
-        cut.WaitForAssertion(() => Assert.Equal("REMOVE FROM CALENDAR", ActionTexts(cut)[0]), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("REMOVE FROM CALENDAR", ActionTexts(cut)[0]));
         cut.FindAll(".roadshowschedule-day-row + div button")[2].Click();
-        cut.WaitForAssertion(() => Assert.Equal("ADD TO CALENDAR", ActionTexts(cut)[2]), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("ADD TO CALENDAR", ActionTexts(cut)[2]));
 
         Assert.Equal([new RoadshowSignUp("100001", EventId(1))], StubState.Roadshows.SignUps);
         var reloaded = RenderScheduleOfHub("DFW");
-        reloaded.WaitForAssertion(() => Assert.Equal(["REMOVE FROM CALENDAR", "ADD TO CALENDAR", "ADD TO CALENDAR"], ActionTexts(reloaded)), Wait);
+        reloaded.WaitForAssertion(() => Assert.Equal(["REMOVE FROM CALENDAR", "ADD TO CALENDAR", "ADD TO CALENDAR"], ActionTexts(reloaded)));
     }
 
     [Fact]
@@ -62,12 +60,12 @@ public class RoadshowTests : GaldaNoTestContext
     {
         await SignInAsync("100001");
         var cut = RenderScheduleOfHub("DFW");
-        cut.WaitForAssertion(() => Assert.Equal(3, ActionTexts(cut).Length), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(3, ActionTexts(cut).Length));
         StubState.Roadshows.Events.RemoveAll(e => e.RoadShowEventId == EventId(1));
 
         cut.FindAll(".roadshowschedule-day-row + div button")[0].Click();
 
-        cut.WaitForAssertion(() => Assert.Contains("Failed to add event to calendar.", cut.Find("p.text-danger").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Failed to add event to calendar.", cut.Find("p.text-danger").TextContent));
     }
 
     [Theory]
@@ -79,7 +77,7 @@ public class RoadshowTests : GaldaNoTestContext
 
         var cut = RenderApp(url);
 
-        cut.WaitForAssertion(() => Assert.Equal("http://localhost/", CurrentUri), Wait);
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/", CurrentUri));
     }
 
     [Fact]
@@ -89,7 +87,7 @@ public class RoadshowTests : GaldaNoTestContext
 
         var cut = RenderApp("/roadshowtogo");
 
-        cut.WaitForAssertion(() => Assert.Contains("Book a one-on-one video session", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Book a one-on-one video session", cut.Markup));
         Assert.DoesNotContain("RESERVE YOUR SEAT", cut.Markup);
     }
 
@@ -100,7 +98,7 @@ public class RoadshowTests : GaldaNoTestContext
 
         var cut = RenderApp("/roadshowtogo");
 
-        cut.WaitForAssertion(() => Assert.Contains("tom.baker@example.com", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("tom.baker@example.com", cut.Markup));
         Assert.DoesNotContain("Book a one-on-one video session", cut.Markup);
     }
 
@@ -114,7 +112,7 @@ public class RoadshowTests : GaldaNoTestContext
 
         var cut = RenderApp("/roadshowtogo/schedule");
 
-        cut.WaitForAssertion(() => Assert.Contains(content, cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.Contains(content, cut.Markup));
         Assert.Equal(isUp, cut.FindAll(".simplybookme-widget").Count == 1);
     }
 }
