@@ -35,7 +35,7 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddScoped<IMetricService, MetricService>();
         services.AddScoped<IRewardService, RewardService>();
 
-        services.AddApiClient<ISiteUserClient, SiteUserClient>(configuration);
+        services.AddApiClient<ISiteUserClient, Services.HttpClients.SiteUserClient>(configuration);
         services.AddApiClient<IAuthLogoutClient, AuthLogoutClient>(configuration);
         services.AddApiClient<IMetricClient, MetricClient>(configuration);
         services.AddApiClient<IPerformanceTierClient, PerformanceTierClient>(configuration);
@@ -47,7 +47,7 @@ public static class GaldaNoServiceCollectionExtensions
         services.AddScoped<ISupportService, SupportService>();
         services.AddApiClient<ISupportTicketClient, SupportTicketClient>(configuration);
         services.AddApiClient<ISupportSolutionClient, SupportSolutionClient>(configuration);
-        services.AddTransient<Services.HttpClients.Abstract.ISiteUserClient>(sp => (SiteUserClient)sp.GetRequiredService<ISiteUserClient>());
+        services.AddTransient<Services.HttpClients.Abstract.ISiteUserClient>(sp => (Services.HttpClients.SiteUserClient)sp.GetRequiredService<ISiteUserClient>());
         services.AddApiClient<IChannelClient, ChannelClient>(configuration);
         services.AddApiClient<IQualificationClient, QualificationClient>(configuration);
         services.AddApiClient<IWebPortalClient, WebPortalClient>(configuration);

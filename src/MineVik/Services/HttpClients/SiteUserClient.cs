@@ -2,12 +2,10 @@ using MineVik.Api.Models;
 using MineVik.Api.Models.Registration;
 using MineVik.Services.HttpClients.Abstract;
 using MineVik.Services.Storage;
-using MineVik.Web.GaldaNo.Models;
 
 namespace MineVik.Services.HttpClients;
 
-public class SiteUserClient(HttpClient httpClient, IUserSessionStorage userSessionStorage) : BaseHttpClient(httpClient, userSessionStorage), ISiteUserClient,
-    Web.GaldaNo.Services.HttpClients.Abstract.ISiteUserClient
+public class SiteUserClient(HttpClient httpClient, IUserSessionStorage userSessionStorage) : BaseHttpClient(httpClient, userSessionStorage), ISiteUserClient
 {
     public Task<ApiResponse<MyInfoItem>> GetMyInfo() => GetAsync<MyInfoItem>("api/site-user/my-info");
 
@@ -15,7 +13,4 @@ public class SiteUserClient(HttpClient httpClient, IUserSessionStorage userSessi
 
     public Task<HttpResult<MyInfoItem>> PostRegistrationSubmissionV2(RegistrationSubmission registrationSubmission) =>
         SendForResultAsync<MyInfoItem>(HttpMethod.Post, "api/site-user/registration", registrationSubmission);
-
-    public Task<HttpResult<MyInfoItem>> PutMyInfoV2(MyInfoSubmission myInfoSubmission) =>
-        SendForResultAsync<MyInfoItem>(HttpMethod.Put, "api/site-user/my-info", myInfoSubmission);
 }
