@@ -33,13 +33,13 @@ public class ApplicationOrderTests : GaldaNoTestContext
         Fill(cut, "4333 amon carter boulevard", "Ft Worth", "TX", "76155");
         cut.WaitForAssertion(() => Assert.Contains("Success! We were able to verify your address.", cut.Markup));
 
-        cut.FindAll(".blazored-modal button").Where(b => b.TextContent == "Select Address").Last().Click();
+        cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Where(b => b.TextContent == "Select Address").Last().Click());
 
         cut.WaitForAssertion(() => Assert.Contains("4333 AMON CARTER BLVD", cut.Find(".blazored-modal").TextContent));
         var confirm = cut.Find(".blazored-modal").TextContent;
         Assert.Contains("FORT WORTH, TX 76155", confirm);
         Assert.DoesNotContain("amon carter boulevard", confirm);
-        cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Contains("Submit")).Click();
+        cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Contains("Submit")).Click());
 
         cut.WaitForAssertion(() => Assert.EndsWith("/more/application-order/tracking-history", CurrentUri));
         var order = StubState.ApplicationOrder.Orders.Single(o => o.EmployeeNumber == "100001" && o.OrderNumber != "10001");
@@ -65,7 +65,7 @@ public class ApplicationOrderTests : GaldaNoTestContext
         cut.WaitForAssertion(() => Assert.Contains(text1, cut.Find(".blazored-modal").TextContent));
         Assert.Contains(text2, cut.Find(".blazored-modal").TextContent);
         if (cut.FindAll(".blazored-modal button").Any(b => b.TextContent == "Select Address"))
-            cut.FindAll(".blazored-modal button").First(b => b.TextContent == "Select Address").Click();
+            cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").First(b => b.TextContent == "Select Address").Click());
         cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Single(b => b.TextContent == "Edit").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".blazored-modal")));
         Assert.Single(StubState.ApplicationOrder.Orders);
@@ -93,7 +93,7 @@ public class ApplicationOrderTests : GaldaNoTestContext
         Fill(cut, "4333 Amon Carter Blvd", "Fort Worth", "TX", "76155", initials: "");
         cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Last(b => b.TextContent == "Select Address").Click());
         StubState.ApplicationOrder.OrderWindowEnd = DateTime.UtcNow.AddMinutes(-1);
-        cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Contains("Submit")).Click();
+        cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Contains("Submit")).Click());
 
         cut.WaitForAssertion(() => Assert.Equal(["Enter your initials (up to 3 letters).", "The ordering window is closed."],
             cut.FindAll(".validation-errors li").Select(li => li.TextContent).Order()));
@@ -108,7 +108,7 @@ public class ApplicationOrderTests : GaldaNoTestContext
         Fill(cut, "4333 Amon Carter Blvd", "Fort Worth", "TX", "76155");
         cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Last(b => b.TextContent == "Select Address").Click());
         StubState.Tokens.Clear();
-        cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Contains("Submit")).Click();
+        cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Contains("Submit")).Click());
 
         cut.WaitForAssertion(() => Assert.Contains("Failed to submit the order form.", cut.Find("form").TextContent));
         Assert.Single(StubState.ApplicationOrder.Orders);

@@ -85,7 +85,7 @@ public class GiftCardTests : GaldaNoTestContext
 
         cut.WaitForAssertion(() => cut.Find("button.btn-plain").Click());
         cut.WaitForAssertion(() => Assert.Contains("Are you sure you want to remove this card?", cut.Markup));
-        cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Trim() == "Cancel").Click();
+        cut.WaitForAssertion(() => cut.FindAll(".blazored-modal button").Single(b => b.TextContent.Trim() == "Cancel").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".blazored-modal")));
         Assert.Contains("6006491234560001", cut.Markup);
         Assert.Contains(StubState.GiftCards, g => g.Id == Claimed25);

@@ -45,9 +45,9 @@ public class RoadshowTests : GaldaNoTestContext
         var cut = RenderScheduleOfHub("DFW");
         cut.WaitForAssertion(() => Assert.Equal(["ADD TO CALENDAR", "ADD TO CALENDAR", "REMOVE FROM CALENDAR"], ActionTexts(cut)));
 
-        cut.FindAll(".roadshowschedule-day-row + div button")[0].Click();
+        cut.WaitForAssertion(() => cut.FindAll(".roadshowschedule-day-row + div button")[0].Click());
         cut.WaitForAssertion(() => Assert.Equal("REMOVE FROM CALENDAR", ActionTexts(cut)[0]));
-        cut.FindAll(".roadshowschedule-day-row + div button")[2].Click();
+        cut.WaitForAssertion(() => cut.FindAll(".roadshowschedule-day-row + div button")[2].Click());
         cut.WaitForAssertion(() => Assert.Equal("ADD TO CALENDAR", ActionTexts(cut)[2]));
 
         Assert.Equal([new RoadshowSignUp("100001", EventId(1))], StubState.Roadshows.SignUps);
@@ -63,7 +63,7 @@ public class RoadshowTests : GaldaNoTestContext
         cut.WaitForAssertion(() => Assert.Equal(3, ActionTexts(cut).Length));
         StubState.Roadshows.Events.RemoveAll(e => e.RoadShowEventId == EventId(1));
 
-        cut.FindAll(".roadshowschedule-day-row + div button")[0].Click();
+        cut.WaitForAssertion(() => cut.FindAll(".roadshowschedule-day-row + div button")[0].Click());
 
         cut.WaitForAssertion(() => Assert.Contains("Failed to add event to calendar.", cut.Find("p.text-danger").TextContent));
     }

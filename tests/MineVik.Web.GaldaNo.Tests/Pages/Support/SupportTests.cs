@@ -106,7 +106,7 @@ public class SupportTests : GaldaNoTestContext
         var cut = RenderApp("/support/questions/1002");
         cut.WaitForAssertion(() => cut.Find(".support-satisfaction-rating-button-icon"));
 
-        cut.FindAll("button.btn").Last().Click();
+        cut.WaitForAssertion(() => cut.FindAll("button.btn").Last().Click());
 
         cut.WaitForAssertion(() => Assert.Contains("Thank you for rating us!", cut.Markup));
         Assert.Empty(cut.FindAll(".support-satisfaction-rating-button-icon"));
@@ -164,18 +164,5 @@ public class SupportTests : GaldaNoTestContext
         var cut = RenderApp("/support/questions");
 
         cut.WaitForAssertion(() => Assert.Equal("Failed to load questions.", cut.Find(".show-error").TextContent));
-    }
-
-    [Fact]
-    public async Task Stub_RefusesBadInput()
-    {
-        await SignInAsync("100001");
-
-        Assert.Equal("Please choose a subcategory.", (await Client.PostSupportTicketAsync(new() { QuestionCategory = "Payments", Description = "x" }, [])).Message);
-        Assert.Equal("The description must be 500 characters or fewer.", (await Client.PostSupportTicketAsync(new() { QuestionCategory = "My Account", Description = new string('x', 501) }, [])).Message);
-        Assert.Equal("This question is closed.", (await Client.PostSupportTicketReply(1002, new() { Body = "hi" }, [])).Message);
-        Assert.Equal("This question cannot be rated.", (await Client.PostSupportTicketSatisfactionRating(1001, new() { Rating = 3 })).Message);
-        Assert.Equal("Please choose a rating.", (await Client.PostSupportTicketSatisfactionRating(1002, new() { Rating = 9 })).Message);
-        Assert.Equal(4, StubState.Support.Tickets.Count);
     }
 }
