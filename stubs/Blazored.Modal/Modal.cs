@@ -6,7 +6,7 @@ namespace Blazored.Modal
     /// <summary>The parameters of the shown component, applied by name.</summary>
     public class ModalParameters : Dictionary<string, object>;
 
-    public enum ModalPosition { TopCenter, Middle }
+    public enum ModalPosition { Middle }
 
     public class ModalOptions
     {
