@@ -7,6 +7,7 @@ builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.Converters.Ad
 builder.Services.AddSingleton(StubState.Load());
 var app = builder.Build();
 
+app.UseStaticFiles(); // wwwroot/widgets: the outside widgets' stand-ins that the app loads
 app.MapSignInEndpoints();
 var api = app.MapGroup("/api").AddEndpointFilter(async (ctx, next) =>
 {

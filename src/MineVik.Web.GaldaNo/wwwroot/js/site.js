@@ -58,15 +58,6 @@ function initializeSYWBannner(className) {
     });
 }
 
-// Stand-in for the outside personalised-video player (IDM): shows which claim key it plays.
-function idmCreate(prizeClaimKey) {
-    const player = document.getElementById('idm_player');
-    const p = document.createElement('p');
-    p.className = 'idm-player-stand-in text-center';
-    p.textContent = 'Video player stand-in: playing claim key ' + prizeClaimKey;
-    player.replaceChildren(p);
-}
-
 // Interstitial modal: a click on an element with data-modal-action="confirm" or "cancel" calls the modal back.
 const modalEventHandlers = {};
 function initializeModalEvents(dotNetRef, elementId) {
@@ -100,25 +91,14 @@ function findIn(id, selector) {
     return root ? Array.from(root.querySelectorAll(selector)) : [];
 }
 
-// intro.js stand-in: hints become tooltips; the tour shows each [data-step] element's title and text in a box with a Next button.
+// intro.js: the [data-intro] elements become hints; the "?" button starts the tour through the [data-step] elements.
 function initializeIntroJsHints(id) {
-    findIn(id, '[data-intro]').forEach(function (el) { el.title = el.getAttribute('data-intro').replace(/<[^>]+>/g, ''); });
+    var hints = findIn(id, '[data-intro]').map(function (el) { return { element: el, hint: el.getAttribute('data-intro') }; });
+    introJs.hint(document.getElementById(id)).setOptions({ hints: hints }).render();
 }
 
 function startIntroJs(id) {
-    var steps = findIn(id, '[data-step]').sort(function (a, b) { return a.dataset.step - b.dataset.step; });
-    var box = document.createElement('div'), i = 0;
-    box.className = 'introjs-standin card card-body';
-    box.style.cssText = 'position:fixed;bottom:20px;right:20px;z-index:2000;max-width:320px';
-    function next() {
-        if (i >= steps.length) { box.remove(); return; }
-        var step = steps[i++];
-        step.scrollIntoView({ block: 'center' });
-        box.innerHTML = (step.dataset.title || '') + '<p>' + step.dataset.intro + '</p><button type="button" class="btn btn-sm btn-primary">' + (i < steps.length ? 'Next' : 'Done') + '</button>';
-        box.querySelector('button').onclick = next;
-    }
-    document.body.appendChild(box);
-    next();
+    introJs.tour(document.getElementById(id)).start();
 }
 
 // Historical tables: each .toggle shows or hides the .inner list that follows it (closed at first).
