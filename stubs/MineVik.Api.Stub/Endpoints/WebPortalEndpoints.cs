@@ -13,9 +13,9 @@ public static class WebPortalEndpoints
         api.MapGet("/web-portal/virtual-roadshow-url", (string? femEmailAddress, string? vrReturnUrl, HttpContext ctx, StubState state) =>
         {
             var e = StubState.CurrentEmployee(ctx);
-            var managers = state.Roadshows.EventPortalManagers;
-            var manager = string.IsNullOrEmpty(femEmailAddress) ? managers.FirstOrDefault(m => m.Hubs.Contains(e.HubName))
-                : managers.FirstOrDefault(m => string.Equals(m.EmailAddress, femEmailAddress, StringComparison.OrdinalIgnoreCase));
+            var managers = state.TeamAndFaqs.FieldSalesManagers;
+            var manager = string.IsNullOrEmpty(femEmailAddress) ? managers.FirstOrDefault(m => m.Channel == e.ChannelName && m.Hubs.Contains(e.HubName))
+                : managers.FirstOrDefault(m => m.EmailAddresses.Contains(femEmailAddress, StringComparer.OrdinalIgnoreCase));
             return manager is null ? Api.Error("No event portal was found for this manager.", 404)
                 : Api.Ok($"{manager.EventLink}?email={Uri.EscapeDataString(e.EmailAddress)}&employee={e.EmployeeNumber}"
                     + (string.IsNullOrEmpty(vrReturnUrl) ? "" : "&returnUrl=" + Uri.EscapeDataString(vrReturnUrl)));

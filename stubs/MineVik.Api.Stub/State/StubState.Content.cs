@@ -12,6 +12,6 @@ public class TeamAndFaqsData
     public List<CommonQuestion> CommonQuestions { get; set; } = [];
 }
 
-public record FieldSalesManager(string FirstName, string LastName, Channel Channel, string PhotoUrl, string Bio, List<string> Hubs, List<string> States, List<string> EmailAddresses);
+public record FieldSalesManager(string FirstName, string LastName, Channel Channel, string PhotoUrl, string Bio, List<string> Hubs, List<string> States, List<string> EmailAddresses, string EventLink);
 
 public record CommonQuestion(string Text, string Answer);

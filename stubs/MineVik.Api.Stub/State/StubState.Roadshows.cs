@@ -16,7 +16,6 @@ public class RoadshowsData
     public List<string> BannedReferrers { get; set; } = [];
     public List<FriendReferral> Referrals { get; set; } = [];
     public StationToStationSettings StationToStation { get; set; } = new();
-    public List<EventPortalManager> EventPortalManagers { get; set; } = [];
     public Dictionary<string, string> MobileAppLinks { get; set; } = [];
     public Dictionary<string, string> SiteEvents { get; set; } = [];
 }
@@ -37,5 +36,3 @@ public class StationToStationSettings
     public DateTime StartDate { get; set; }
     public List<string> Stations { get; set; } = [];
 }
-
-public record EventPortalManager(string EmailAddress, List<string> Hubs, string EventLink);

@@ -94,9 +94,9 @@ public class ContentTests : GaldaNoTestContext
     }
 
     [Theory]
-    [InlineData("100001", "roadshowtogo-technicaltips", "ticketingtalk-technicaltips")]
-    [InlineData("200001", "ticketingtalk-technicaltips", "roadshowtogo-technicaltips")]
-    public async Task ChannelParts_ShowOnlyForTheUsersChannel(string employeeNumber, string shown, string hidden)
+    [InlineData("100001", "roadshowtogo-technicaltips", "ticketingtalk-technicaltips", 1)]
+    [InlineData("200001", "ticketingtalk-technicaltips", "roadshowtogo-technicaltips", 0)]
+    public async Task ChannelParts_ShowOnlyForTheUsersChannel(string employeeNumber, string shown, string hidden, int referAFriendLinks)
     {
         await SignInAsync(employeeNumber);
 
@@ -105,6 +105,7 @@ public class ContentTests : GaldaNoTestContext
         cut.WaitForAssertion(() => Assert.Contains(StubState.Content.Single(c => c.HttpFriendlyName == shown).Html, cut.Markup));
         Assert.DoesNotContain(StubState.Content.Single(c => c.HttpFriendlyName == hidden).Html, cut.Markup);
         Assert.Single(cut.FindAll(".display-content"));
+        Assert.Equal(referAFriendLinks, cut.FindAll("nav a[href='refer-a-friend']").Count);
     }
 
     [Theory]

@@ -29,6 +29,7 @@ public class MyEarningsTests : GaldaNoTestContext
         Assert.Contains(gifts.Sum(g => g.Amount).ToString("C0"), cut.Markup);
         Assert.All(gifts.Where(g => g.Date.Year == today.Year), g => Assert.Contains(g.Name, cut.Markup));
         Assert.Contains(channelText, cut.Markup);
+        cut.WaitForAssertion(() => Assert.Contains(StubState.Content.Single(c => c.HttpFriendlyName == "my-account").Html, cut.Markup));
     }
 
     [Fact]

@@ -61,6 +61,30 @@ public class SignInTests : GaldaNoTestContext
     }
 
     [Fact]
+    public async Task SigningInAgain_WhileTheStoredSessionIsBeingRead_KeepsTheNewUser()
+    {
+        var storage = Services.GetRequiredService<MineVik.Services.Storage.IUserSessionStorage>();
+        var storedSession = JSInterop.Setup<string?>("sessionStorage.getItem", "galdano.session");
+        var reading = storage.GetJwtItem();
+
+        await SignInAsync("200001");
+        storedSession.SetResult($$"""{ "JwtItem": { "EmployeeNumber": "100001", "Token": "old", "UtcExpiration": "{{DateTime.UtcNow.AddHours(1):o}}" }, "Role": "local" }""");
+        await reading;
+
+        Assert.Equal("200001", (await storage.GetJwtItem())!.EmployeeNumber);
+    }
+
+    [Fact]
+    public async Task ProgramStatusRedirect_WaitsWhileTheSignInIsTakenIn()
+    {
+        await SignInAsync("100005");
+
+        Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/login-token-lite?t=x&e=100005&returnUrl=%2Fqualification%2Fquiz");
+
+        Assert.Null(await Services.GetRequiredService<MineVik.Web.GaldaNo.Services.Redirect.IRedirectService>().TryGetRedirectByProgramStatusAsync());
+    }
+
+    [Fact]
     public async Task Logout_EndsTheSession_AndTheTokenIsRefused()
     {
         await SignInAsync("100001");

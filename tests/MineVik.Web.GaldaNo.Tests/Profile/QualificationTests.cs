@@ -12,6 +12,7 @@ public class QualificationTests : GaldaNoTestContext
         var cut = RenderApp("/qualification");
 
         cut.WaitForAssertion(() => Assert.Contains("<h2>Get qualified</h2>", cut.Markup));
+        cut.Find("a[href='qualification/quiz']");
     }
 
     [Fact]

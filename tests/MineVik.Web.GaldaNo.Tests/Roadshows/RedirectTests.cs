@@ -9,9 +9,9 @@ public class RedirectTests : GaldaNoTestContext
     private void WaitForUri(IRenderedComponent<App> cut, string uri) => cut.WaitForAssertion(() => Assert.Equal(uri, CurrentUri));
 
     [Theory]
-    [InlineData("/vrs", "https://events.example/roadshow/priya-shah?email=ava.flores%40example.com&employee=100001")]
-    [InlineData("/vrs?femEmailAddress=jordan.reyes%40example.com&vrReturnUrl=%2Froadshowtogo",
-        "https://events.example/roadshow/jordan-reyes?email=ava.flores%40example.com&employee=100001&returnUrl=%2Froadshowtogo")]
+    [InlineData("/vrs", "https://events.example/roadshow/rafael-diaz?email=ava.flores%40example.com&employee=100001")]
+    [InlineData("/vrs?femEmailAddress=kim.nguyen%40example.com&vrReturnUrl=%2Froadshowtogo",
+        "https://events.example/roadshow/kim-nguyen?email=ava.flores%40example.com&employee=100001&returnUrl=%2Froadshowtogo")]
     public async Task Vrs_LeavesForTheManagersEventLink(string url, string target)
     {
         await SignInAsync("100001");

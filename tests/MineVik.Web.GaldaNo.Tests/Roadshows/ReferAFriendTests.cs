@@ -71,6 +71,17 @@ public class ReferAFriendTests : GaldaNoTestContext
     }
 
     [Fact]
+    public async Task OnLeaveEmployee_SeesTheReferrals_WithoutTheEntryForm()
+    {
+        await SignInAsync("100003");
+
+        var cut = RenderApp("/refer-a-friend");
+
+        cut.WaitForAssertion(() => cut.Find("#refer-a-friend"));
+        Assert.Empty(cut.FindAll("#employeeNumberToRefer"));
+    }
+
+    [Fact]
     public async Task ProgramStatusFailure_ShowsItsOwnMessage_AndTheReferralsStillLoad()
     {
         Services.ConfigureHttpClientDefaults(b => b.AddHttpMessageHandler(() => new FailingPath("/api/site-user/program-status")));

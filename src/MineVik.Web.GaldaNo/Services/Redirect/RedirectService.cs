@@ -56,9 +56,10 @@ public class RedirectService(
         var status = response.Data;
         var redirect = !status.IsRegistered ? "register"
             : !status.IsEligible || status.DetailedQualificationStatus.Status == QualificationStatus.Failed ? "not-eligible"
-            : status.IsOnLeave || status.DetailedQualificationStatus.Status != QualificationStatus.Certified ? "qualification"
+            : status.DetailedQualificationStatus.Status != QualificationStatus.Certified ? "qualification"
             : null;
-        return redirect == null || CurrentPath.StartsWith(redirect) ? null : "/" + redirect;
+        // no redirect while the sign-in is being taken in: the sign-in page leads on to the return address
+        return redirect == null || CurrentPath.StartsWith(redirect) || CurrentPath.StartsWith("login-token-lite") ? null : "/" + redirect;
     }
 
     public Task<string?> TryGetRedirectScheduledMessagePortalDisabled(MyInfoItem myInfoItem) =>

@@ -36,7 +36,8 @@ public class UserSessionStorage(IJSRuntime jsRuntime) : IUserSessionStorage
         if (_session == null)
         {
             var json = await jsRuntime.InvokeAsync<string?>("sessionStorage.getItem", Key);
-            _session = string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<Session>(json);
+            // a session stored while the read was under way is newer than what was read
+            _session ??= string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<Session>(json);
         }
         return _session;
     }
