@@ -29,7 +29,7 @@ public partial class Logout : ComponentBase
             var q = queryStrings.TryGetValue("returnUrl", out var returnUrl);
             if (q)
             {
-                redirectUrl = $"{redirectUrl}?returnUrl={returnUrl}";
+                redirectUrl = QueryHelpers.AddQueryString(redirectUrl, "returnUrl", returnUrl);
             }
         }
         else
@@ -39,7 +39,7 @@ public partial class Logout : ComponentBase
             var q = queryStrings.TryGetValue("returnUrl", out var returnUrl);
             if (q)
                 redirectUrl =
-                    $"login?returnUrl={returnUrl}";
+                    QueryHelpers.AddQueryString("login", "returnUrl", returnUrl);
             else redirectUrl = "/login";
         }
 

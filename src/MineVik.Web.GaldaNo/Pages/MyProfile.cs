@@ -166,6 +166,11 @@ namespace MineVik.Web.GaldaNo.Pages
             builder.OpenComponent<ServerCustomValidation>(53);
             builder.AddComponentReferenceCapture(54, reference => _serverCustomValidation = (ServerCustomValidation)reference);
             builder.CloseComponent();
+            if (_isMyInfoValidationSummaryVisible)
+            {
+                builder.OpenComponent<ValidationSummary>(143);
+                builder.CloseComponent();
+            }
             builder.AddMarkupContent(55, "\r\n\r\n                    ");
 
             builder.OpenElement(56, "div");

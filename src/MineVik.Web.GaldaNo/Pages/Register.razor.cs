@@ -156,6 +156,11 @@ namespace MineVik.Web.GaldaNo.Pages
             builder.OpenComponent<ServerCustomValidation>(1);
             builder.AddComponentReferenceCapture(2, value => _serverCustomValidation = (ServerCustomValidation)value);
             builder.CloseComponent();
+            if (_registerValidationSummaryVisible)
+            {
+                builder.OpenComponent<ValidationSummary>(35);
+                builder.CloseComponent();
+            }
 
             builder.OpenElement(3, "div");
             builder.AddAttribute(4, "class", "form-group mb-3");

@@ -28,7 +28,7 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 	private string _loadingErrorMessage { get; set; }
 
 	private IEnumerable<RoadShowEventItem> _roadshowEventItems { get; set; }
-	private IEnumerable<RoadShowEventItem> selectedHubDistinctByList { get; set; }
+	private IEnumerable<RoadShowEventItem> selectedHubDistinctByList { get; set; } = Enumerable.Empty<RoadShowEventItem>();
 	private IEnumerable<DropDownListItem> _roadShowDropdown { get; set; }
 	private string _errorMessage { get; set; }
 
@@ -201,6 +201,7 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 		if (!isInFlight)
 		{
 			Navigation.NavigateTo("/");
+			return;
 		}
 
 		await LoadSchedule();

@@ -1,4 +1,4 @@
-// Channel settings, registration, the profile update and the qualification quiz (graded against the answer key).
+// Channel settings, registration (once), the profile update (once registered) and the qualification quiz (graded against the answer key).
 namespace MineVik.Api.Stub;
 
 public static class ProfileEndpoints
@@ -9,9 +9,9 @@ public static class ProfileEndpoints
     {
         api.MapGet("/channel/settings", (HttpContext ctx, StubState state) => Api.Ok(state.Profile.ChannelSettings[StubState.CurrentEmployee(ctx).ChannelName]));
         api.MapPost("/site-user/registration", (HttpContext ctx, StubState state, MyInfoSubmission s) =>
-            Save(ctx, state, s, e => e.IsRegistered = true, "Welcome to CyviVel Cash! You are registered."));
+            Save(ctx, state, s, e => e.IsRegistered = true, "Welcome to CyviVel Cash! You are registered.", e => e.IsRegistered ? "You are already registered." : null));
         api.MapPut("/site-user/my-info", (HttpContext ctx, StubState state, MyInfoSubmission s) =>
-            Save(ctx, state, s, _ => { }, "Your profile information has been updated."));
+            Save(ctx, state, s, _ => { }, "Your profile information has been updated.", e => e.IsRegistered ? null : "Register before you update your profile."));
         api.MapGet("/qualification/quiz", (StubState state) => Api.Ok(new
         {
             Questions = state.Profile.Quiz.Select(q => new { q.QuestionId, q.QuestionTypeId, q.Question, q.Answer1, q.Answer2, q.Answer3, q.Answer4 })
@@ -38,7 +38,7 @@ public static class ProfileEndpoints
         });
     }
 
-    private static IResult Save(HttpContext ctx, StubState state, MyInfoSubmission s, Action<Employee> update, string message)
+    private static IResult Save(HttpContext ctx, StubState state, MyInfoSubmission s, Action<Employee> update, string message, Func<Employee, string?> refusal)
     {
         var e = StubState.CurrentEmployee(ctx);
         var allowPersonalEmail = state.Profile.ChannelSettings[e.ChannelName].AllowPersonalEmail;
@@ -47,6 +47,7 @@ public static class ProfileEndpoints
         if (digits.Length != 10 || digits[0] is '0' or '1') errors["PhoneNumber"] = ["Enter a valid US cellphone number."];
         lock (state)
         {
+            if (refusal(e) is { } reason) errors[""] = [reason];
             if (allowPersonalEmail && string.IsNullOrWhiteSpace(s.EmailAddress)) errors["EmailAddress"] = ["Enter your preferred email."];
             else if (allowPersonalEmail && state.Employees.Any(x => x != e && x.EmailAddress.Equals(s.EmailAddress!.Trim(), StringComparison.OrdinalIgnoreCase)))
                 errors["EmailAddress"] = ["This email address is already in use."];

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using MineVik.Api.Stub;
+using MineVik.Services.HttpClients.Abstract;
 using MineVik.Services.Sync;
 using MineVik.Web.GaldaNo.Services.Support;
 
@@ -45,6 +46,15 @@ public class ContentTests : GaldaNoTestContext
         lock (StubState) StubState.GlobalMessage = StubState.GlobalMessage with { Text = "Roadshow tomorrow" };
         Services.GetRequiredService<ISyncService>().TriggerRefreshGlobalMessage();
         cut.WaitForAssertion(() => Assert.Equal("Roadshow tomorrow", Text(cut.Find(".global-message"))));
+    }
+
+    [Fact]
+    public async Task GlobalMessage_WhenTheApiHasNone_IsNotRead()
+    {
+        lock (StubState) StubState.GlobalMessage = null;
+        await SignInAsync("200001");
+
+        Assert.Null(await Services.GetRequiredService<ISiteContentClient>().GetGlobalMessage());
     }
 
     [Theory]
@@ -121,6 +131,17 @@ public class ContentTests : GaldaNoTestContext
         Assert.Contains("is-match", cut.FindAll(".team-wrapper")[0].ClassName);
         Assert.DoesNotContain("is-match", cut.FindAll(".team-wrapper")[1].ClassName);
         Assert.Contains(hubs, cut.Find(".team-wrapper strong").TextContent);
+    }
+
+    [Fact]
+    public async Task Team_ManagerWithTwoEmailAddresses_IsScheduledThroughTheFirst()
+    {
+        StubState.TeamAndFaqs.FieldSalesManagers.Single(m => m.LastName == "Nguyen").EmailAddresses.Add("kim.n@example.org");
+        await SignInAsync("200001");
+
+        var cut = RenderApp("/more/team");
+
+        cut.WaitForAssertion(() => Assert.Equal("vrs?femEmailAddress=kim.nguyen%40example.com", cut.Find(".team-wrapper a").GetAttribute("href")));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using Microsoft.AspNetCore.Mvc.Testing;
 
 namespace MineVik.Web.GaldaNo.Tests.Pages;
@@ -45,6 +46,18 @@ public class SignInTests : GaldaNoTestContext
 
         cut.WaitForAssertion(() => Assert.Equal("Hi", cut.Find("p.text-center").TextContent));
         Assert.EndsWith("/message?m=Hi", CurrentUri);
+    }
+
+    [Fact]
+    public async Task LoginTokenLite_WithAReturnUrlOutsideTheSite_LandsHome()
+    {
+        var client = Stub.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        var response = await client.PostAsync("/oauth2/login",
+            new FormUrlEncodedContent([new("employeeNumber", "100001"), new("returnUrl", "https://example.org/elsewhere")]));
+
+        var cut = RenderApp(response.Headers.Location!.PathAndQuery);
+
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/", CurrentUri));
     }
 
     [Theory]
@@ -107,5 +120,28 @@ public class SignInTests : GaldaNoTestContext
 
         client.DefaultRequestHeaders.Authorization = new("Bearer", "wrong");
         Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/api/site-user/my-info")).StatusCode);
+    }
+
+    [Fact]
+    public async Task ApiCall_ThatTimesOut_ComesBackAsAnError()
+    {
+        using var silentServer = new TcpListener(IPAddress.Loopback, 0);
+        silentServer.Start();
+        Services.ConfigureHttpClientDefaults(b => b
+            .ConfigurePrimaryHttpMessageHandler(() => new SocketsHttpHandler
+            {
+                ConnectCallback = async (_, token) =>
+                {
+                    var socket = new Socket(SocketType.Stream, ProtocolType.Tcp);
+                    await socket.ConnectAsync(silentServer.LocalEndpoint, token);
+                    return new NetworkStream(socket, ownsSocket: true);
+                }
+            })
+            .ConfigureHttpClient(c => c.Timeout = TimeSpan.FromMilliseconds(200)));
+        await SignInAsync("100001");
+
+        var response = await Services.GetRequiredService<MineVik.Services.HttpClients.Abstract.ISiteUserClient>().GetMyInfo();
+
+        Assert.True(response.IsError);
     }
 }

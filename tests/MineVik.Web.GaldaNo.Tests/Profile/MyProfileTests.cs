@@ -64,6 +64,17 @@ public class MyProfileTests : GaldaNoTestContext
     }
 
     [Fact]
+    public async Task MyProfile_ShowsTheServersFormLevelError_InTheSummary()
+    {
+        var cut = await OpenMyProfileAsync("100001");
+        StubState.FindEmployee("100001")!.IsRegistered = false;
+
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("Register before you update your profile.", cut.Find(".validation-errors").TextContent.Trim()));
+    }
+
+    [Fact]
     public async Task MyProfile_WithoutPersonalEmail_ShowsTheEmail_AndSavesThePhone()
     {
         var cut = await OpenMyProfileAsync("200001");

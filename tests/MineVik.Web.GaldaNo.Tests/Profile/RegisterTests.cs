@@ -34,4 +34,21 @@ public class RegisterTests : GaldaNoTestContext
         cut.WaitForAssertion(() => Assert.Equal("Enter a valid US cellphone number.", cut.Find("#PhoneNumber + .validation-message").TextContent));
         Assert.False(StubState.FindEmployee("100002")!.IsRegistered);
     }
+
+    [Fact]
+    public async Task Register_AfterRegisteringInAnotherTab_SaysSo()
+    {
+        await SignInAsync("100002");
+        var cut = RenderApp("/register");
+        cut.WaitForAssertion(() => cut.Find("#PhoneNumber"));
+        StubState.FindEmployee("100002")!.IsRegistered = true;
+
+        cut.Find("#EmailAddress").Change("maya@example.org");
+        cut.Find("#ConfirmEmailAddress").Change("maya@example.org");
+        cut.Find("#PhoneNumber").Change("312-555-0199");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("You are already registered.", cut.Find(".validation-errors").TextContent.Trim()));
+        Assert.EndsWith("/register", CurrentUri);
+    }
 }

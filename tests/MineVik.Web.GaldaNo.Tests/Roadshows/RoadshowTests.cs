@@ -39,6 +39,17 @@ public class RoadshowTests : GaldaNoTestContext
     }
 
     [Fact]
+    public async Task Schedule_WithoutHubs_SaysThereAreNoEvents()
+    {
+        StubState.Roadshows.Hubs.Clear();
+        await SignInAsync("100001");
+
+        var cut = RenderApp("/roadshow-schedule");
+
+        cut.WaitForAssertion(() => Assert.Contains("There are no events scheduled at this time.", cut.Markup));
+    }
+
+    [Fact]
     public async Task SigningUp_MarksTheEvent_RemovingUndoesIt_AndBothLastAcrossAReload()
     {
         await SignInAsync("100001");

@@ -74,7 +74,7 @@ public class LoginTokenLite : ComponentBase
             };
             await AuthWriteService.TokenLiteLogin(model, role, debugMode);
 
-            if (hasReturnUrl)
+            if (hasReturnUrl && Navigation.ToAbsoluteUri(returnUri).AbsoluteUri.StartsWith(Navigation.BaseUri, StringComparison.OrdinalIgnoreCase))
             {
                 Navigation.NavigateTo(returnUri, forceLoad: false, replace: true);
             }

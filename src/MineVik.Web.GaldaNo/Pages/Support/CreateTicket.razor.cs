@@ -394,7 +394,7 @@ public class CreateTicket : BaseGaldaNoAuthPage
             articleSearchCancellationTokenSource = new CancellationTokenSource();
             try
             {
-                await Task.Delay(GaldaNoConstants.SupportSearchDelayMilliseconds, articleSearchCancellationTokenSource.Token).ContinueWith(async task => { await InvokeAsync(() => SearchArticleApi(searchText)); }, articleSearchCancellationTokenSource.Token);
+                await Task.Delay(GaldaNoConstants.SupportSearchDelayMilliseconds, articleSearchCancellationTokenSource.Token).ContinueWith(async task => { await InvokeAsync(() => SearchArticleApi(searchText)); }, articleSearchCancellationTokenSource.Token).Unwrap();
             }
             catch (TaskCanceledException)
             {

@@ -128,7 +128,7 @@ public partial class TicketDetail : BaseGaldaNoAuthPage
             __builder.AddContent(31, Id);
             __builder.CloseElement();
             __builder.AddMarkupContent(32, "\r\n                                ");
-            __builder.OpenElement(33, "spa");
+            __builder.OpenElement(33, "span");
             __builder.AddAttribute(34, "class", "text-dark fs-13px fs-md-20px lh-17_0px lh-md-26px");
             __builder.AddMarkupContent(35, "<strong>Category:</strong> ");
             __builder.AddContent(36, _ticketDetailItem.Category);

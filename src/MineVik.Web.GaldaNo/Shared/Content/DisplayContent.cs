@@ -6,13 +6,15 @@ using Microsoft.JSInterop;
 
 namespace MineVik.Web.GaldaNo.Shared.Content;
 
-public class DisplayContent : BaseDisplayContent
+public class DisplayContent : BaseDisplayContent, IDisposable
 {
     [Inject]
     private NavigationManager Navigation { get; set; }
     
     [Inject]
     private IJSRuntime JsRuntime { get; set; }
+
+    private DotNetObjectReference<DisplayContent> _objReference;
     
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
@@ -29,8 +31,8 @@ public class DisplayContent : BaseDisplayContent
             
             await JsRuntime.InvokeVoidAsync("setBackToSource", Id.ToString());
 
-            var objReference = DotNetObjectReference.Create(this);
-            await JsRuntime.InvokeVoidAsync("loadVideos", objReference, base.Id);
+            _objReference ??= DotNetObjectReference.Create(this);
+            await JsRuntime.InvokeVoidAsync("loadVideos", _objReference, base.Id);
 
             await JsRuntime.InvokeVoidAsync("initializeSYWBannner", "carousel");
 
@@ -39,4 +41,6 @@ public class DisplayContent : BaseDisplayContent
             HasInitializedContent = true;
         }
     }
+
+    public void Dispose() => _objReference?.Dispose();
 }

@@ -72,7 +72,7 @@ public class MeetTheTeamTicket : BaseComponent, IAsyncDisposable
                 __builder.OpenElement(38, "div");
                 __builder.AddAttribute(39, "class", "team_left_info text-end w-100");
                 __builder.OpenElement(40, "a");
-                __builder.AddAttribute(41, "href", "vrs?femEmailAddress=" + WebUtility.UrlEncode(item.EmailAddresses.Single()));
+                __builder.AddAttribute(41, "href", "vrs?femEmailAddress=" + WebUtility.UrlEncode(item.EmailAddresses.FirstOrDefault()));
                 __builder.AddAttribute(42, "class", "btn btn-blue-arrow font-italic mb-3");
                 __builder.AddMarkupContent(43, "\r\n                                    SCHEDULE \r\n                                    ");
                 __builder.AddMarkupContent(44,

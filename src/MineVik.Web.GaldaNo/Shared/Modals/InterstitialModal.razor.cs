@@ -35,6 +35,8 @@ namespace MineVik.Web.GaldaNo.Shared.Modals
 
         private bool _isContentInitialized = false;
 
+        private DotNetObjectReference<InterstitialModal> _selfReference;
+
         public class InterstitialModalPayloadItem
         {
             public string ElementName { get; set; } = string.Empty;
@@ -50,9 +52,9 @@ namespace MineVik.Web.GaldaNo.Shared.Modals
         {
             if (!firstRender && !_isContentInitialized)
             {
-                var selfReference = DotNetObjectReference.Create(this);
+                _selfReference = DotNetObjectReference.Create(this);
 
-                await JSRuntime.InvokeVoidAsync("initializeModalEvents", selfReference, $"{_id}");
+                await JSRuntime.InvokeVoidAsync("initializeModalEvents", _selfReference, $"{_id}");
                 _isContentInitialized = true;
             }
         }
@@ -72,6 +74,7 @@ namespace MineVik.Web.GaldaNo.Shared.Modals
         public async ValueTask DisposeAsync()
         {
             await JSRuntime.InvokeVoidAsync("disposeModalEvents", $"{_id}");
+            _selfReference?.Dispose();
         }
     }
 }

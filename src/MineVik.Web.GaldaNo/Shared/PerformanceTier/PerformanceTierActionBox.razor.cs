@@ -84,6 +84,14 @@ public class PerformanceTierActionBox : BaseComponent
         IsLoading = false;
     }
 
+    protected override void OnParametersSet()
+    {
+        if (_nextPerformanceTierItem != null)
+        {
+            _togoApplicationsApproved = _nextPerformanceTierItem.MinApprovals - CurrentTotalApplicationsApproved;
+        }
+    }
+
     /// <summary>
     /// Renders the current tier, the gauge and what is left to reach the next tier.
     /// </summary>

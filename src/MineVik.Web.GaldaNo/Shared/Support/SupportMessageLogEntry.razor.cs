@@ -45,7 +45,7 @@ public class SupportMessageLogEntry : ComponentBase
 
         builder.OpenElement(4, "p");
         builder.AddAttribute(5, "class", "text-dark fs-15px fs-md-22px lh-19_0px lh-md-28_0px fw-bold mb-0");
-        builder.AddContent(6, (MarkupString)From);
+        builder.AddContent(6, From);
         builder.CloseElement();
 
         builder.AddContent(7, " ");

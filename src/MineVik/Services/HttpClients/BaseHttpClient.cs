@@ -46,7 +46,7 @@ public abstract class BaseHttpClient(HttpClient httpClient, IUserSessionStorage 
     protected async Task<string?> GetStringAsync(string uri)
     {
         var result = await SendRequestAsync<object>(HttpMethod.Get, uri, null);
-        return result.IsError && result.StatusCode == 0 ? null : result.RawResponse;
+        return result.IsError ? null : result.RawResponse;
     }
 
     public bool TryParseErrorResponse(string rawResponse, out ValidationProblemDetailsItem? validationProblemDetailsItem)
@@ -89,7 +89,7 @@ public abstract class BaseHttpClient(HttpClient httpClient, IUserSessionStorage 
                 result.ParsedResponse.IsError = true;
             }
         }
-        catch (HttpRequestException e)
+        catch (Exception e) when (e is HttpRequestException or OperationCanceledException)
         {
             result.IsError = true;
             result.ParsedResponse = new ApiResponse<T> { IsError = true, Message = e.Message };

@@ -100,6 +100,18 @@ public class SupportTests : GaldaNoTestContext
     }
 
     [Fact]
+    public async Task MessageLog_ShowsTheSendersName_AsWritten()
+    {
+        var ticket = StubState.Support.Tickets.Single(t => t.Id == 1001);
+        ticket.Conversations[0] = ticket.Conversations[0] with { From = "Support <Help Desk>" };
+        await SignInAsync("100001");
+
+        var cut = RenderApp("/support/questions/1001");
+
+        cut.WaitForAssertion(() => Assert.Equal("Support <Help Desk>", cut.FindAll(".support-ticket-detail-message-log-entry p.fw-bold")[1].TextContent));
+    }
+
+    [Fact]
     public async Task Rating_ThanksTheUser_AndIsNotOfferedAgain()
     {
         await SignInAsync("100001");
