@@ -35,10 +35,10 @@ public class LoginTokenLite : ComponentBase
     protected override async Task OnInitializedAsync()
     {
         Uri uri = Navigation.ToAbsoluteUri(Navigation.Uri);
-        StringValues tokenValue, emplyeeValue = default, expValue = default;
+        StringValues tokenValue, employeeValue = default, expValue = default;
 
         // Required: A valid token
-        bool HasRequiredParms = QueryHelpers.ParseQuery(uri.Query).TryGetValue("t", out tokenValue) && QueryHelpers.ParseQuery(uri.Query).TryGetValue("e", out emplyeeValue) &&
+        bool hasRequiredParams = QueryHelpers.ParseQuery(uri.Query).TryGetValue("t", out tokenValue) && QueryHelpers.ParseQuery(uri.Query).TryGetValue("e", out employeeValue) &&
             QueryHelpers.ParseQuery(uri.Query).TryGetValue("exp", out expValue);
         string returnUri = string.Empty;
 
@@ -64,11 +64,11 @@ public class LoginTokenLite : ComponentBase
             }
         }
 
-        if (HasRequiredParms)
+        if (hasRequiredParams)
         {
             var model = new JwtItem()
             {
-                EmployeeNumber = emplyeeValue,
+                EmployeeNumber = employeeValue,
                 Token = tokenValue,
                 UtcExpiration = DateTime.ParseExact(expValue, "s", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal)
             };
@@ -85,8 +85,7 @@ public class LoginTokenLite : ComponentBase
         }
         else
         {
-            var url = "error";
-            Navigation.NavigateTo(QueryHelpers.AddQueryString(url, "m", "Failed to load page [LTL100]."), forceLoad: false, replace: false);
+            Navigation.NavigateTo(QueryHelpers.AddQueryString("error", "m", "Failed to load page [LTL100]."), forceLoad: false, replace: false);
         }
     }
 }

@@ -46,7 +46,7 @@ public class CreateTicket : BaseGaldaNoAuthPage
     private List<SolutionArticleFromSearchItem> _searchArticles { get; set; } = new();
     private string _searchErrorMessage { get; set; } = string.Empty;
     private int _descriptionLength;
-    private CancellationTokenSource articleSearchCancellationTokenSource = new();
+    private CancellationTokenSource _articleSearchCancellationTokenSource = new();
 
     [Parameter]
     [SupplyParameterFromQuery(Name = "qcd")]
@@ -388,13 +388,13 @@ public class CreateTicket : BaseGaldaNoAuthPage
 
         var searchText = value ?? string.Empty;
 
-        articleSearchCancellationTokenSource.Cancel();
+        _articleSearchCancellationTokenSource.Cancel();
         if (searchText.Length >= 3)
         {
-            articleSearchCancellationTokenSource = new CancellationTokenSource();
+            _articleSearchCancellationTokenSource = new CancellationTokenSource();
             try
             {
-                await Task.Delay(GaldaNoConstants.SupportSearchDelayMilliseconds, articleSearchCancellationTokenSource.Token).ContinueWith(async task => { await InvokeAsync(() => SearchArticleApi(searchText)); }, articleSearchCancellationTokenSource.Token).Unwrap();
+                await Task.Delay(GaldaNoConstants.SupportSearchDelayMilliseconds, _articleSearchCancellationTokenSource.Token).ContinueWith(async task => { await InvokeAsync(() => SearchArticleApi(searchText)); }, _articleSearchCancellationTokenSource.Token).Unwrap();
             }
             catch (TaskCanceledException)
             {
