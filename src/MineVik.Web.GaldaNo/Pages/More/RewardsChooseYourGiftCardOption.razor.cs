@@ -74,8 +74,8 @@ namespace MineVik.Web.GaldaNo.Pages.More
                 __builder2.CloseElement();
                 if (_giftCardInfo.Where(x => !x.RedeemedOn.HasValue && x.Id == SelectedGiftCardId).ToList().Count != 0)
                 {
-                    var cards = _giftCardInfo.Single(x => x.Id == SelectedGiftCardId);
-                    var vendorOptions = cards.VendorOptions;
+                    var giftCard = _giftCardInfo.Single(x => x.Id == SelectedGiftCardId);
+                    var vendorOptions = giftCard.VendorOptions;
                     __builder2.OpenElement(30, "div");
                     __builder2.AddAttribute(31, "class", "col-12 col-md-8");
                     __builder2.OpenElement(32, "div");
@@ -83,7 +83,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
                     __builder2.AddAttribute(34, "style", "text-align:center");
                     __builder2.OpenElement(35, "p");
                     __builder2.AddContent(36, "Please select a ");
-                    __builder2.AddContent(37, cards.CardAmount.ToString("C0"));
+                    __builder2.AddContent(37, giftCard.CardAmount.ToString("C0"));
                     __builder2.AddContent(38, " gift card from the options below.");
                     __builder2.CloseElement();
                     __builder2.CloseElement();
@@ -214,8 +214,8 @@ namespace MineVik.Web.GaldaNo.Pages.More
                 __builder2.CloseElement();
                 if (_giftCardInfo.Where(x => !x.RedeemedOn.HasValue && x.Id == SelectedGiftCardId).ToList().Count != 0)
                 {
-                    var cards = _giftCardInfo.Single(x => x.Id == SelectedGiftCardId);
-                    var vendorOptions = cards.VendorOptions;
+                    var giftCard = _giftCardInfo.Single(x => x.Id == SelectedGiftCardId);
+                    var vendorOptions = giftCard.VendorOptions;
                     __builder2.OpenElement(114, "div");
                     __builder2.AddAttribute(115, "class", "col-12 col-md-8");
                     __builder2.OpenElement(116, "div");
@@ -223,7 +223,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
                     __builder2.AddAttribute(118, "style", "text-align:center");
                     __builder2.OpenElement(119, "p");
                     __builder2.AddContent(120, "Please select a ");
-                    __builder2.AddContent(121, cards.CardAmount.ToString("C0"));
+                    __builder2.AddContent(121, giftCard.CardAmount.ToString("C0"));
                     __builder2.AddContent(122, " gift card from the options below.");
                     __builder2.CloseElement();
                     __builder2.CloseElement();

@@ -54,7 +54,7 @@ namespace MineVik.Web.GaldaNo.Shared.Modals
             {
                 _selfReference = DotNetObjectReference.Create(this);
 
-                await JSRuntime.InvokeVoidAsync("initializeModalEvents", _selfReference, $"{_id}");
+                await JSRuntime.InvokeVoidAsync("initializeModalEvents", _selfReference, _id);
                 _isContentInitialized = true;
             }
         }
@@ -73,7 +73,7 @@ namespace MineVik.Web.GaldaNo.Shared.Modals
 
         public async ValueTask DisposeAsync()
         {
-            await JSRuntime.InvokeVoidAsync("disposeModalEvents", $"{_id}");
+            await JSRuntime.InvokeVoidAsync("disposeModalEvents", _id);
             _selfReference?.Dispose();
         }
     }
