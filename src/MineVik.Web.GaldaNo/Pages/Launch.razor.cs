@@ -19,7 +19,7 @@ public partial class Launch : BaseGaldaNoAuthPage
         await MetricService.CreateMetric(new MetricServiceRequest
         {
             Source = "up-caldadex",
-            Screen = Navigation.ToBaseRelativePath(Navigation.Uri).ToString(),
+            Screen = Navigation.ToBaseRelativePath(Navigation.Uri),
             Subscreen = null,
             Action = "DownloadIos",
             Notes = null,
@@ -35,7 +35,7 @@ public partial class Launch : BaseGaldaNoAuthPage
         await MetricService.CreateMetric(new MetricServiceRequest
         {
             Source = "up-caldadex",
-            Screen = Navigation.ToBaseRelativePath(Navigation.Uri).ToString(),
+            Screen = Navigation.ToBaseRelativePath(Navigation.Uri),
             Subscreen = null,
             Action = "DownloadAndroid",
             Notes = null,

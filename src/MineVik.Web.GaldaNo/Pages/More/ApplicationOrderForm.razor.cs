@@ -255,7 +255,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
             builder.AddAttribute(46, "class", "form-select form-select-lg text-bold text-18");
             builder.AddAttribute(47, "style", "width: 100%;");
             builder.AddAttribute(48, "Value", ApplicationOrderSubmission.State);
-            builder.AddAttribute(49, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => ApplicationOrderSubmission.State = value)));
+            builder.AddAttribute(49, "ValueChanged", EventCallback.Factory.Create<string>(this, value => ApplicationOrderSubmission.State = value));
             builder.AddAttribute(50, "ValueExpression", (Expression<Func<string>>)(() => ApplicationOrderSubmission.State));
             builder.AddAttribute(51, "ChildContent", (RenderFragment)(optionsBuilder =>
             {

@@ -68,7 +68,7 @@ namespace MineVik.Web.GaldaNo.Pages.More
             // initialization of some JS controlling UI expansion and tabbing.
             if (!firstRender && !_hasExpandablesInitialized)
             {
-                await JsRuntime!.InvokeVoidAsync("initializeFlipperAccordions", _id.ToString());
+                await JsRuntime!.InvokeVoidAsync("initializeFlipperAccordions", _id);
                 _hasExpandablesInitialized = true;
             }
         }

@@ -148,7 +148,7 @@ public class Index : BaseGaldaNoAuthPage
         builder.AddAttribute(183, "class", "transition-all-025 overflow-hidden");
         builder.AddAttribute(184, "style", _isShowingMilestones ? "max-height:300px" : "max-height:0");
         builder.OpenComponent<PerformanceTierMilestones>(185);
-        builder.AddAttribute(186, "CurrentTotalApplicationsApproved", (int?)mapItem.YearToDateApproved);
+        builder.AddAttribute(186, "CurrentTotalApplicationsApproved", mapItem.YearToDateApproved);
         builder.AddAttribute(187, "ForceTierNameLineBreak", true);
         builder.CloseComponent();
         builder.CloseElement();
@@ -773,14 +773,14 @@ public class Index : BaseGaldaNoAuthPage
         if (!firstRender && !_hasInitializedContent)
         {
             _hasInitializedContent = true;
-            await JsRuntime.InvokeVoidAsync("initializeIntroJsHints", _id.ToString());
-            await JsRuntime.InvokeVoidAsync("initializeHistoricalTable", _id.ToString());
+            await JsRuntime.InvokeVoidAsync("initializeIntroJsHints", _id);
+            await JsRuntime.InvokeVoidAsync("initializeHistoricalTable", _id);
         }
     }
 
     private async Task HandleIntroJsStartClick()
     {
-        await JsRuntime.InvokeVoidAsync("startIntroJs", _id.ToString());
+        await JsRuntime.InvokeVoidAsync("startIntroJs", _id);
     }
 
     private async Task HandleTicketAppDownloadSmartLinkClick()
@@ -794,7 +794,7 @@ public class Index : BaseGaldaNoAuthPage
         return await MetricService.CreateMetric(new MetricServiceRequest
         {
             Source = "up-caldadex",
-            Screen = Navigation.ToBaseRelativePath(Navigation.Uri).ToString(),
+            Screen = Navigation.ToBaseRelativePath(Navigation.Uri),
             Subscreen = null,
             Action = action,
             Notes = null,

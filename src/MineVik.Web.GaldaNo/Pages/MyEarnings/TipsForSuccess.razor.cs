@@ -2,7 +2,6 @@ using MineVik.Components.PageTitle;
 using MineVik.Web.GaldaNo.Shared.Content;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 
@@ -20,8 +19,8 @@ namespace MineVik.Web.GaldaNo.Pages.MyEarnings
             __builder.CloseComponent();
             __builder.AddMarkupContent(1, "\r\n\r\n");
             __builder.OpenComponent<DisplayContent>(2);
-            __builder.AddAttribute(3, "ApplicationVersion", (object)RuntimeHelpers.TypeCheck<string>("1.0.0"));
-            __builder.AddAttribute(4, "ContentHttpFriendlyName", (object)"sales-tips-faq-content");
+            __builder.AddAttribute(3, "ApplicationVersion", "1.0.0");
+            __builder.AddAttribute(4, "ContentHttpFriendlyName", "sales-tips-faq-content");
             __builder.CloseComponent();
         }
     }
