@@ -28,13 +28,13 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 	private string _loadingErrorMessage { get; set; }
 
 	private IEnumerable<RoadShowEventItem> _roadshowEventItems { get; set; }
-	private IEnumerable<RoadShowEventItem> selectedHubDistinctByList { get; set; } = Enumerable.Empty<RoadShowEventItem>();
+	private IEnumerable<RoadShowEventItem> _selectedHubDays { get; set; } = Enumerable.Empty<RoadShowEventItem>();
 	private IEnumerable<DropDownListItem> _roadShowDropdown { get; set; }
 	private string _errorMessage { get; set; }
 
-	private string selectedHub { get; set; }
-	private string hubName { get; set; }
-	private string hubID { get; set; }
+	private string _selectedHub { get; set; }
+	private string _hubName { get; set; }
+	private string _hubId { get; set; }
 
 	protected override void BuildRenderTree(RenderTreeBuilder builder)
 	{
@@ -84,7 +84,7 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 				builder.OpenElement(19, "span");
 				builder.AddAttribute(20, "role", "button");
 				builder.AddAttribute(21, "class", "text-decoration-underline");
-				builder.AddAttribute(22, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(LoadSchedule)));
+				builder.AddAttribute(22, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, LoadSchedule));
 				builder.AddContent(23, "Reload Schedule.");
 				builder.CloseElement();
 				builder.CloseElement();
@@ -99,7 +99,7 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 			builder.AddAttribute(29, "class", "col-12 px-0");
 			builder.OpenElement(30, "select");
 			builder.AddAttribute(31, "class", "form-select roadshowschedule-select text-purple fw-bold mb-4");
-			builder.AddAttribute(32, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, new Action<ChangeEventArgs>(HandleChangeHub)));
+			builder.AddAttribute(32, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleChangeHub));
 			foreach (var hub in _roadShowDropdown)
 			{
 				builder.OpenElement(33, "option");
@@ -111,12 +111,12 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 			builder.CloseElement();
 			builder.CloseElement();
 
-			if (!selectedHubDistinctByList.Any())
+			if (!_selectedHubDays.Any())
 			{
 				builder.AddMarkupContent(36, "<div class=\"roadshowschedule-day-row row px-lg-4 py-3\"><div class=\"col-12\">There are no events scheduled at this time.</div></div>");
 			}
 
-			foreach (var day in selectedHubDistinctByList)
+			foreach (var day in _selectedHubDays)
 			{
 				builder.OpenElement(37, "div");
 				builder.AddAttribute(38, "class", "roadshowschedule-day-row row px-lg-4 py-3");
@@ -139,7 +139,7 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 				builder.AddAttribute(51, "class", "col-12");
 
 				var dayEvents = _roadshowEventItems
-					.Where(x => x.StartDate.Date == day.StartDate.Date && x.HubId == selectedHub)
+					.Where(x => x.StartDate.Date == day.StartDate.Date && x.HubId == _selectedHub)
 					.OrderBy(x => x.StartDate)
 					.ToList();
 
@@ -229,13 +229,13 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 			{
 				if (_roadshowEventItems.Any())
 				{
-					selectedHub = firstHub.Value;
-					hubName = firstHub.Text;
-					hubID = selectedHub.Replace("0", string.Empty);
+					_selectedHub = firstHub.Value;
+					_hubName = firstHub.Text;
+					_hubId = _selectedHub.Replace("0", string.Empty);
 
 					// a HUB may have multiple events for the same day, this is filtering that result
-					selectedHubDistinctByList = _roadshowEventItems
-						.Where(x => x.HubId == selectedHub)
+					_selectedHubDays = _roadshowEventItems
+						.Where(x => x.HubId == _selectedHub)
 						.OrderBy(x => x.StartDate)
 						.DistinctBy(x => x.StartDate.Date);
 				}
@@ -291,11 +291,11 @@ public class RoadshowSchedule : BaseGaldaNoAuthPage
 
 	private void HandleChangeHub(ChangeEventArgs e)
 	{
-		selectedHub = e.Value.ToString();
-		hubName = _roadShowDropdown.First(x => x.Value == e.Value.ToString()).Text;
-		hubID = selectedHub.TrimEnd('0');
-		selectedHubDistinctByList = _roadshowEventItems
-			.Where(x => x.HubId == selectedHub)
+		_selectedHub = e.Value.ToString();
+		_hubName = _roadShowDropdown.First(x => x.Value == e.Value.ToString()).Text;
+		_hubId = _selectedHub.TrimEnd('0');
+		_selectedHubDays = _roadshowEventItems
+			.Where(x => x.HubId == _selectedHub)
 			.OrderBy(x => x.StartDate)
 			.DistinctBy(x => x.StartDate.Date);
 		StateHasChanged();

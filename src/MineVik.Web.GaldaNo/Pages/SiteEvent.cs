@@ -18,16 +18,13 @@ public class SiteEvent : ComponentBase
 
 	protected override async Task OnInitializedAsync()
 	{
-		var url = "/";
-
 		if (!string.IsNullOrEmpty(sekey))
 		{
 			var response = await SiteEventClient.GetTargetUrlAsync(sekey);
 
 			if (response != null && !response.IsError)
 			{
-				url = response.Data;
-				NavigationManager.NavigateTo(url, true);
+				NavigationManager.NavigateTo(response.Data, true);
 			}
 			else
 			{

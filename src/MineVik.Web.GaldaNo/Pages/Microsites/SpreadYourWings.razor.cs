@@ -50,8 +50,8 @@ public class SpreadYourWings : BaseGaldaNoAuthPage
 			return;
 		}
 
-		bool value = myInfoItem?.IsMainline == true;
-		if (!value)
+		bool isMainline = myInfoItem?.IsMainline == true;
+		if (!isMainline)
 		{
 			Navigation.NavigateTo("https://cashportal.example/UserFiles/Documents/Inflight/1918_SA_SYW_Regional_TCs_v3.pdf", true);
 		}

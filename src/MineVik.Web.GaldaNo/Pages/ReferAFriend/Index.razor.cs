@@ -19,7 +19,7 @@ namespace MineVik.Web.GaldaNo.Pages.ReferAFriend
     public class Index : BaseGaldaNoAuthPage
     {
         private bool _isLoading { get; set; }
-        private bool _IsOnLeave { get; set; }
+        private bool _isOnLeave { get; set; }
         private string _errorMessage { get; set; }
         private ReferAFriendItem _referAFriendItem { get; set; }
         private string _employeeNumberToRefer { get; set; }
@@ -85,7 +85,7 @@ namespace MineVik.Web.GaldaNo.Pages.ReferAFriend
             builder.AddAttribute(14, "class", "sm-container text-18");
             builder.AddMarkupContent(15, "<div class=\"section-title mb-4\"><h2 class=\"title\">REFER-A-FRIEND</h2></div>");
 
-            if (!_IsOnLeave)
+            if (!_isOnLeave)
             {
                 builder.OpenElement(16, "div");
                 builder.AddAttribute(17, "class", "py-lg-4 py-3 px-lg-5 px-4 bg-gray mb-5");
@@ -275,7 +275,7 @@ namespace MineVik.Web.GaldaNo.Pages.ReferAFriend
                 Navigation.NavigateTo("/", false, false);
             }
 
-            await OnLeaveRefer();
+            await LoadOnLeaveStatus();
             await LoadReferAFriend();
         }
 
@@ -294,13 +294,13 @@ namespace MineVik.Web.GaldaNo.Pages.ReferAFriend
                 _errorMessage = "Failed to load current referrals.";
             }
         }
-        private async Task OnLeaveRefer()
+        private async Task LoadOnLeaveStatus()
         {
             var response = await SiteUserClient.GetProgramStatus();
 
             if (response != null && !response.IsError)
             {
-                _IsOnLeave = response.Data.IsOnLeave;
+                _isOnLeave = response.Data.IsOnLeave;
             }
             else
             {

@@ -22,7 +22,7 @@ public partial class CommonQuestions : BaseComponent, IAsyncDisposable
     private ICommonQuestionClient Client { get; set; }
 
     private IEnumerable<CommonQuestionItem>? _commonQuestions { get; set; }
-    private bool hasExpandablesInitialized { get; set; }
+    private bool _hasExpandablesInitialized { get; set; }
 
     protected override async Task OnInitializedAsync()
     {
@@ -41,15 +41,15 @@ public partial class CommonQuestions : BaseComponent, IAsyncDisposable
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        if (!firstRender && !hasExpandablesInitialized)
+        if (!firstRender && !_hasExpandablesInitialized)
         {
-            await JsRuntime.InvokeVoidAsync("initializeExpandables", _id.ToString());
-            hasExpandablesInitialized = true;
+            await JsRuntime.InvokeVoidAsync("initializeExpandables", _id);
+            _hasExpandablesInitialized = true;
         }
     }
 
     public async ValueTask DisposeAsync()
     {
-        await JsRuntime.InvokeVoidAsync("disposeExpandables", _id.ToString());
+        await JsRuntime.InvokeVoidAsync("disposeExpandables", _id);
     }
 }

@@ -10,7 +10,7 @@ namespace MineVik.Web.GaldaNo.Shared.Content;
 public class MeetTheTeam : BaseComponent, IAsyncDisposable
 {
     private IEnumerable<FieldSalesManagerItem> _fieldSalesManagerItems { get; set; }
-    private bool hasExpandablesInitialized { get; set; }
+    private bool _hasExpandablesInitialized { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
@@ -113,16 +113,16 @@ public class MeetTheTeam : BaseComponent, IAsyncDisposable
     
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        if (!firstRender && !hasExpandablesInitialized)
+        if (!firstRender && !_hasExpandablesInitialized)
         {
-            await JsRuntime.InvokeVoidAsync("initializeExpandables", _id.ToString());
-            hasExpandablesInitialized = true;
+            await JsRuntime.InvokeVoidAsync("initializeExpandables", _id);
+            _hasExpandablesInitialized = true;
         }
     }
     
     public async ValueTask DisposeAsync()
     {
-        await JsRuntime.InvokeVoidAsync("disposeExpandables", _id.ToString());
+        await JsRuntime.InvokeVoidAsync("disposeExpandables", _id);
     }
     
     [Inject] private IJSRuntime JsRuntime { get; set; }

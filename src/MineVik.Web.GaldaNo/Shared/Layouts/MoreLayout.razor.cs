@@ -77,7 +77,7 @@ public partial class MoreLayout : LayoutComponentBase, IAsyncDisposable
     {
         if (!_hasInitializedContent && !_isLoading)
         {
-            await JsRuntime.InvokeVoidAsync("initializeExpandables", _id.ToString());
+            await JsRuntime.InvokeVoidAsync("initializeExpandables", _id);
             _hasInitializedContent = true;
         }
     }

@@ -36,7 +36,7 @@ public class Show404:ComponentBase
         await MetricService.CreateMetric(new MetricServiceRequest
         {
             Source = Configuration.GetValue<string>("MetricSource"),
-            Screen = Navigation.ToBaseRelativePath(Navigation.Uri).ToString(),
+            Screen = Navigation.ToBaseRelativePath(Navigation.Uri),
             Subscreen = null,
             Action = "ViewPage",
             Notes = "Show404.razor",

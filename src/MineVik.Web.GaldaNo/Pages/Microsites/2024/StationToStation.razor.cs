@@ -146,10 +146,10 @@ public class StationToStation : BaseGaldaNoAuthPage
 
 	protected override async Task OnInitializedAsync()
 	{
-		DateTime datemax2024 = new DateTime(2024, 5, 15);
-		datemax2024 = datemax2024.AddHours(4);
+		DateTime endDate = new DateTime(2024, 5, 15);
+		endDate = endDate.AddHours(4);
 
-		if (DateTime.UtcNow > datemax2024)
+		if (DateTime.UtcNow > endDate)
 		{
 			Navigation.NavigateTo("/", false, false);
 		}
