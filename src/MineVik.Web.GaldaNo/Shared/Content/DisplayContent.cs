@@ -27,14 +27,14 @@ public class DisplayContent : BaseDisplayContent, IDisposable
         {
             await JsRuntime.InvokeVoidAsync("initializeExpandables", Id.ToString());
 
-            await JsRuntime.InvokeVoidAsync("setSource", Id.ToString(), Navigation.ToBaseRelativePath(Navigation.Uri).ToString());
+            await JsRuntime.InvokeVoidAsync("setSource", Id.ToString(), Navigation.ToBaseRelativePath(Navigation.Uri));
             
             await JsRuntime.InvokeVoidAsync("setBackToSource", Id.ToString());
 
             _objReference ??= DotNetObjectReference.Create(this);
             await JsRuntime.InvokeVoidAsync("loadVideos", _objReference, base.Id);
 
-            await JsRuntime.InvokeVoidAsync("initializeSYWBannner", "carousel");
+            await JsRuntime.InvokeVoidAsync("initializeSYWBanner", "carousel");
 
             await JsRuntime.InvokeVoidAsync("initializeHistoricalTable", Id.ToString());
             

@@ -48,7 +48,7 @@ function loadVideos(dotNetRef, id) {
     });
 }
 
-function initializeSYWBannner(className) {
+function initializeSYWBanner(className) {
     document.querySelectorAll('.' + className + ':not([data-rotating])').forEach(c => {
         const items = c.querySelectorAll('.carousel-item');
         let index = 0;
